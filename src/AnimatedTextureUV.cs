@@ -44,7 +44,7 @@ public class AnimatedTextureUV : MonoBehaviour {
 		
 		// split into horizontal and vertical index
 		var uIndex		= index % colCount;
-		var vIndex		= index / colCount;
+		var vIndex		= (int)(index / colCount);
 		
 		// build offset
 		// v coordinate is the bottom of the image in opengl so we need to invert.

@@ -61,7 +61,7 @@ public class CsAndroidBackBtn : MonoBehaviour {
 			}
 		}
 
-		if(appManager.GetState() == CsAppManager.State.selectCharacter) {
+		if(appManager.GetState() == CsAppManager.State.main) {
 			
 			if(dataPopup.activeSelf) {
 				dataPopup.GetComponent<CsDataPopUp>().CheckPopUp(confirmBtn);

@@ -328,7 +328,7 @@ public class CsAnimationSelect : MonoBehaviour
         // Pending scene timers are dropped so the scene doesn't carry on after leaving.
         if (contiManager.IsInvoking())
         {
-            contiManager.CancelInvoke("CalAnimTime");
+            contiManager.CancelInvoke("calAnimTime");
             contiManager.CancelInvoke("WaitStartAnim");
         }
 		

@@ -1840,6 +1840,15 @@ public LayerMask animationCameraNoResize;
 
 public Camera uiCamere;
 public Camera[] animationCamera;
+
+public void UiCameraLayerForResize(bool isResize)
+{
+    uiCamlayerForResize = isResize;
+    if (uiCamere != null)
+        uiCamere.cullingMask = isResize ? uiCameraResize : uiCameraNoResize;
+    for (int i = 0; animationCamera != null && i < animationCamera.Length; i++)
+        animationCamera[i].cullingMask = isResize ? animationCameraResize : animationCameraNoResize;
+}
 #endregion
 
 #region BG anim touch control
@@ -1911,9 +1920,9 @@ public void TutorialDone()
 
 public void TutorialPlay()
 {
-    isTutorialPlaying = true;
     if (tutorialManager != null)
     {
+        isTutorialPlaying = true;
         tutorialManager.Play();
     }
 }

@@ -357,7 +357,7 @@ public class CsConnectMainAssetBundle : MonoBehaviour {
 						yield return null;
 					}
 					//튜토리얼
-					if (appManager.GetState() == CsAppManager.STATE.MAIN && needTutorial)
+					if (appManager.GetState() == CsAppManager.State.main && needTutorial)
 					{
 						needTutorial = false;
 						appManager.TutorialPlay();
@@ -411,7 +411,7 @@ public class CsConnectMainAssetBundle : MonoBehaviour {
 						// cached so memory stays low, and load later from the cache.
 						if (scriptMain.downloadDoneList[0] == false)
 						{
-							if (appManager.GetState() == CsAppManager.STATE.MAIN)
+							if (appManager.GetState() == CsAppManager.State.main)
 							{
 								appManager.PlayTouchMeText();
 							}
@@ -430,7 +430,7 @@ public class CsConnectMainAssetBundle : MonoBehaviour {
 				}
 			}
 		}	
-		if (appManager.GetState() == CsAppManager.STATE.MAIN && needTutorial)
+		if (appManager.GetState() == CsAppManager.State.main && needTutorial)
 		{
 			needTutorial = false;
 			appManager.TutorialPlay();

@@ -85,7 +85,7 @@ public class CsContiManager : MonoBehaviour
 	/// </summary>
 	private void Awake()
 	{
-		if( GetComponent<CsAnimatorManager>().characterType == CsAnimatorManager.CharacterType.Character )
+		if( GetComponent<CsAnimatorManager>().characterType == CsAnimatorManager.CharacterType.BANC_Character )
 		{
 			facialBehavior = new BancFace( transform );
 		}
@@ -221,7 +221,7 @@ public class CsContiManager : MonoBehaviour
 
 			// Change Default Face
 			GetFace();
-			if( GetComponent<CsAnimatorManager>().characterType == CsAnimatorManager.CharacterType.Character )
+			if( GetComponent<CsAnimatorManager>().characterType == CsAnimatorManager.CharacterType.BANC_Character )
 			{
 				ChangeFace( startFaces[ charIndex ] );
 			}
@@ -330,7 +330,7 @@ public class CsContiManager : MonoBehaviour
 
 			// Change Default Face
 			GetFace();
-			if( GetComponent<CsAnimatorManager>().characterType == CsAnimatorManager.CharacterType.Character )
+			if( GetComponent<CsAnimatorManager>().characterType == CsAnimatorManager.CharacterType.BANC_Character )
 			{
 				// Both faces are applied in order so the start face ends up active; the talk face
 				// only runs through ChangeFace first.
@@ -557,7 +557,7 @@ public class CsContiManager : MonoBehaviour
 						{
 							isPlayFace = true;
 
-							if( GetComponent<CsAnimatorManager>().characterType == CsAnimatorManager.CharacterType.Character )
+							if( GetComponent<CsAnimatorManager>().characterType == CsAnimatorManager.CharacterType.BANC_Character )
 							{
 								ChangeFace( talkFaces[ index ] );
 							}
@@ -730,7 +730,7 @@ public class CsContiManager : MonoBehaviour
 		else
 		{
 			// Change to default Face
-			if( GetComponent<CsAnimatorManager>().characterType == CsAnimatorManager.CharacterType.Character )
+			if( GetComponent<CsAnimatorManager>().characterType == CsAnimatorManager.CharacterType.BANC_Character )
 			{
 				ChangeFace( endFaces[ index ] );
 			}

@@ -998,6 +998,7 @@ public class CsIntro : MonoBehaviour
 
 		XmlDocument Xml = new XmlDocument();
 		XmlElement xe = Xml.CreateElement("IntroDone");
+		Xml.AppendChild(xe);
 		Xml.Save(Application.persistentDataPath + "/IntroDone.xml");
 
 		scriptMain.StartCoroutine("UnloadIntro", gameObject);

@@ -54,7 +54,7 @@ public class CsIntroOnce : MonoBehaviour {
 		StartCoroutine("ZiZiVoiceStart");
 		
 		// BG 사운드 on/off
-		if(appManager.GetSavedState() == CsAppManager.savedState.ON)
+		if(appManager.BGM.isBgm)
 		{
 			uiMain.transform.audio.Play();
 		}

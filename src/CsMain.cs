@@ -657,7 +657,7 @@ public class CsMain : MonoBehaviour {
 			
 			if(contiManager.IsInvoking() == true)
 			{
-				contiManager.CancelInvoke("CalAnimTime");
+				contiManager.CancelInvoke("calAnimTime");
 				contiManager.CancelInvoke("WaitStartAnim");
 			}
 			

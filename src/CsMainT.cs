@@ -228,7 +228,7 @@ public class CsMainT : MonoBehaviour
 	{
 		StopDownloadText ();
 
-		if (tutotialManager.GetAppManager ().GetState () == CsAppManager.MainState.main)
+		if (tutotialManager.GetAppManager ().GetState () == CsAppManager.State.main)
 			PlayTouchMeText ();
 	}
 
@@ -371,7 +371,7 @@ public class CsMainT : MonoBehaviour
 
 		// The touch label is shown only if download 0 has finished and the app is on its main
 		// state; otherwise the downloading label is shown.
-		if (tutotialManager.GetAppManager ().mainManager.GetDownloadDone (0) && tutotialManager.GetAppManager ().GetState () == CsAppManager.MainState.main)
+		if (tutotialManager.GetAppManager ().mainManager.GetDownloadDone (0) && tutotialManager.GetAppManager ().GetState () == CsAppManager.State.main)
 			PlayTouchMeText ();
 		else
 			PlayDownloadText ();

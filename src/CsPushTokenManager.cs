@@ -21,6 +21,7 @@ public class CsPushTokenManager : MonoBehaviour
 		
 		isSetToken = false;
 		
+		Prime31.GoogleCloudMessagingManager.registrationSucceededEvent += registrationSucceededEvent;
 		StartCoroutine("GenerateUUID");
 	}
 	

@@ -74,6 +74,7 @@ public class CsSettingManager : MonoBehaviour
 
     public void OpenNotice()
     {
+        noticeManager.Load();
         appManager.SetState(CsAppManager.State.notice);
         if(appManager.noticeNetworkFail)
         {

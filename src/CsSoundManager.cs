@@ -133,7 +133,7 @@ public class CsSoundManager : MonoBehaviour {
 	public void SayAudioPlay(){
 		appManager = transform.root.GetComponent<CsAppManager>();
 		// Say clips are only scheduled when the app has no saved state.
-		if(appManager.GetSavedState() == CsAppManager.SavedState.NONE)
+		if(appManager.GetSavedState() == CsAppManager.State.main)
 		{
 			sayCount = 0;
 			StopCoroutine ("BGMDownUp");

@@ -22,7 +22,7 @@ public class PBKDF2 : SingletonBase<PBKDF2>
         cStream.FlushFinalBlock();
         cStream.Close();
         
-        string retStr = stream.ToString();
+        string retStr = System.Convert.ToBase64String(stream.ToArray());
         
         rfc.Reset();
         
