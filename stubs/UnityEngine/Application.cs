@@ -1,0 +1,67 @@
+// Stands in for Unity's Application, Screen, PlayerPrefs and SystemInfo (folders and language from settings).
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine
+{
+    public enum SystemLanguage { Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, Unknown, Hungarian = 18 }
+
+    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11 }
+
+    public static class Application
+    {
+        public static bool isQuit;
+
+        static Application() { Host.Resetting += () => isQuit = false; }
+
+        static string Folder(string setting, string fallback)
+        {
+            string path = Environment.GetEnvironmentVariable(setting);
+            if (string.IsNullOrEmpty(path)) path = Path.Combine(Path.GetTempPath(), "unity-app", fallback);
+            Directory.CreateDirectory(path);
+            return path;
+        }
+
+        public static string persistentDataPath { get { return Folder("APP_DATA_PATH", "sdcard/Android/data/com.example.voicestory/files"); } }
+        public static string temporaryCachePath { get { return Folder("APP_CACHE_PATH", "cache"); } }
+        public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
+        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
+
+        public static SystemLanguage systemLanguage
+        {
+            get
+            {
+                SystemLanguage lang;
+                return Enum.TryParse(Environment.GetEnvironmentVariable("APP_LANGUAGE"), true, out lang) ? lang : SystemLanguage.English;
+            }
+        }
+
+        public static void Quit() { isQuit = true; Debug.Log("Application.Quit"); }
+        public static void OpenURL(string url) { Debug.Log("Application.OpenURL " + url); }
+    }
+
+    public static class Screen
+    {
+        static Screen() { Host.Resetting += () => { width = 720; height = 1280; sleepTimeout = -2; }; }
+        public static int width { get; private set; } = 720;
+        public static int height { get; private set; } = 1280;
+        public static int sleepTimeout = -2;
+        public static void SetResolution(int w, int h, bool fullscreen) { width = w; height = h; }
+    }
+
+    public static class PlayerPrefs
+    {
+        static readonly Dictionary<string, string> prefs = new Dictionary<string, string>();
+        static PlayerPrefs() { Host.Resetting += prefs.Clear; }
+        public static string GetString(string key, string defaultValue = "") { string v; return prefs.TryGetValue(key, out v) ? v : defaultValue; }
+        public static void SetString(string key, string value) { prefs[key] = value; }
+        public static void DeleteKey(string key) { prefs.Remove(key); }
+        public static void Save() { }
+    }
+
+    public static class SystemInfo
+    {
+        public static int systemMemorySize { get { return 2048; } }
+    }
+}
