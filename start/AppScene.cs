@@ -33,7 +33,7 @@ public static partial class AppScene
         Camera animCam = Cam("AnimationCamera", r, 1 | 1 << CharLayer, 0f);
 
         // The main panel.
-        GameObject mainGo = Z(Go("main", r).transform, -50f).gameObject;
+        GameObject mainGo = Go("main", r);
         CsMain main = mainGo.Add<CsMain>();
         CsCharacterManager characters = mainGo.Add<CsCharacterManager>();
         CsConnectMainAssetBundle connector = mainGo.Add<CsConnectMainAssetBundle>();
@@ -118,7 +118,7 @@ public static partial class AppScene
         main.mainGrid = Go("mainGrid", main.mainScroll.transform, 0f, 470f).Add<UIGrid>();
         main.mainGrid.maxPerLine = 1;
         main.mainGrid.cellHeight = 560f;
-        main.backgroundContainer = Go("backgroundContainer", m).Add<UIPanel>().transform;
+        main.backgroundContainer = Z(Go("backgroundContainer", m).Add<UIPanel>(), 10f).transform;
         main.btnBack = Go("btnBack", m);
         Box(main.btnBack.transform, 158f, 123f);
         main.btnBack.Add<CsSlideMainUp>();
@@ -249,7 +249,8 @@ public static partial class AppScene
             Transform t = null;
             UITexture thumb = Tex("anim_" + i, animGrid);
             Box(Grid(thumb));
-            thumb.Add<CsPressBtn>().isTexture = true;
+            CsPressBtn press = thumb.Add<CsPressBtn>();
+            press.isTexture = press.isPressedBtn = true;
             t = Click(thumb, new EventDelegate(() => sel.SetAnimation(t))).transform;
             Label("tempLabel", t).Add<MiLocalizaionLabel>().localizaionIdx = 100;
         }
