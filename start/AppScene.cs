@@ -89,6 +89,7 @@ public static partial class AppScene
         dummtAnimator.Add<Animator>();
         dummtAnimator.Add<CsSoundManager>();
         dummtAnimator.Add<CsScreenRecoringDone>();
+        dummtAnimator.Add<CsPhotoAnim>();
 
         Transform selected = Go("selectedCharacter", r).Off().transform;
         selected.gameObject.layer = CharLayer;
@@ -129,27 +130,21 @@ public static partial class AppScene
         Anim(main.Emperor, 0.5f, "anim_In", "anim_Out");
         CsDataPopUp dataPopup = Z(Go("dataPopup", m).Add<CsDataPopUp>(), -100f);
         Anim(dataPopup, 0.3f, Bubble);
-        UISprite confirm = null;
-        foreach (string n in new[] { "confirm_btn", "dontagain_btn" })
-        {
-            Transform t = null;
-            t = Button(n, dataPopup.transform, () => dataPopup.CheckPopUp(t)).transform;
-            if (confirm == null) confirm = t.GetComponent<UISprite>();
-        }
+        Button("confirm_btn", dataPopup.transform, dataPopup.CheckPopUp);
+        Button("dontagain_btn", dataPopup.transform, dataPopup.CheckPopUp);
         dataPopup.gameObject.SetActive(false);
         main.charselectEffect = Node("charselectEffect", m);
         main.twinkleEffect = Node("twinkleEffect", m).Off();
         connector.loading = loading.gameObject;
         connector.popup = dataPopup.gameObject;
         connector.versionTxt = Label("versionTxt", m);
-        connector.intro = Go("introHolder", m);
 
         // Factory children: name box (change character), buttons of the scene screen, popups of its own.
         UISprite nameBox = Sprite("nameBox", f, 0f, 800f);
         Box(nameBox, 158f, 116f);
         Anim(nameBox, 0.3f, "namebox_in", "namebox_out");
         nameBox.Add<CsSlideMainDown>().scriptMain = main;
-        GameObject clipGo = Go("nameClipping", nameBox.transform);
+        GameObject clipGo = Go("nameClipping", rec.transform, 0f, 800f);
         UIPanel clipPanel = clipGo.Add<UIPanel>();
         clipPanel.clipping = UIDrawCall.Clipping.SoftClip;
         clipPanel.baseClipRegion = new Vector4(0f, 0f, 400f, 80f);
@@ -228,11 +223,7 @@ public static partial class AppScene
 
         // Voice effect screen.
         Transform grid = Go("effectGrid", fx.transform, -400f, -782f).Add<UIPanel>().transform;
-        foreach (string n in new[] { "none", "mos", "bear", "cave", "robot", "devil", "helium", "echo" })
-        {
-            Transform t = null;
-            t = Press(Button(n, grid, () => fx.SetEffect(t))).transform;
-        }
+        foreach (string n in new[] { "none", "mos", "bear", "cave", "robot", "devil", "helium", "echo" }) Press(Button(n, grid, fx.SetEffect));
         fx.effectGrid = grid;
         fx.firstEffect = grid.GetChild(0);
         fx.selectLight = Node("selectLight", fx.firstEffect);
@@ -246,19 +237,18 @@ public static partial class AppScene
         Transform animGrid = Go("animationGrid", panel, -400f, -782f).Add<UIPanel>().transform;
         for (int i = 0; i <= 10; i++)
         {
-            Transform t = null;
             UITexture thumb = Tex("anim_" + i, animGrid);
             Box(Grid(thumb));
             CsPressBtn press = thumb.Add<CsPressBtn>();
             press.isTexture = press.isPressedBtn = true;
-            t = Click(thumb, new EventDelegate(() => sel.SetAnimation(t))).transform;
-            Label("tempLabel", t).Add<MiLocalizaionLabel>().localizaionIdx = 100;
+            Click(thumb, new EventDelegate(() => sel.SetAnimation(thumb.transform)));
+            Label("tempLabel", thumb.transform).Add<MiLocalizaionLabel>().localizaionIdx = 100;
         }
         sel.animationGrid = animGrid;
         sel.firstAnimation = animGrid.GetChild(0);
         sel.selecltLight = Node("selectLight", sel.firstAnimation);
         sel.press = Node("press", sel.transform);
-        Anim(sel.press, 0.3f, "press3_move_in", "press3_move_out");
+        Anim(sel.press, 0.5f, "press3_move_in", "press3_move_out");
         sel.rail = Node("rail", sel.transform);
         sel.previewIcon = Go("previewIcon", sel.transform);
         sel.previewIcon.SetActive(false);
@@ -279,11 +269,7 @@ public static partial class AppScene
         share.androidBtnGrid.Add<UIPanel>();
         var apps = new List<string> { "gallery" };
         apps.AddRange(com.kakao.template.loginfree.AndroidPlugin.Apps);
-        foreach (string n in apps)
-        {
-            Transform t = null;
-            t = Press(Button(n, share.androidBtnGrid.transform, () => share.SelectShare(t))).transform;
-        }
+        foreach (string n in apps) Press(Button(n, share.androidBtnGrid.transform, share.SelectShare));
         share.iosBtnGrid = Go("iosBtnGrid", share.shareButtons.transform);
         share.deactList.Add(share.shareButtons);
         share.bgShare = Go("bgShare", st);
@@ -337,18 +323,15 @@ public static partial class AppScene
         Transform su = signup.transform;
         string[] fields = { "SignUpID", "SignUpPassword", "SignUpPasswordConfirm", "SignUpName" };
         signup.transSignup = new Transform[4];
-        for (int i = 0; i < 4; i++) signup.transSignup[i] = TextInput("input_" + fields[i], su, new EventDelegate(signup, fields[i])).transform;
-        UIInput[] inputs = new UIInput[4];
-        for (int i = 0; i < 4; i++) inputs[i] = signup.transSignup[i].GetComponent<UIInput>();
-        signup.Add<CsInputLayout>().inputArray = inputs;
+        CsInputLayout form = Go("form", su).Add<CsInputLayout>();   // lifts the fields over the keyboard
+        for (int i = 0; i < 4; i++)
+        {
+            form.inputArray[i] = TextInput("input_" + fields[i], form.transform, new EventDelegate(signup, fields[i]));
+            signup.transSignup[i] = form.inputArray[i].transform;
+        }
         UILabel[] dateLabels = new UILabel[3];
         string[] parts = { "year", "month", "day" };
-        for (int i = 0; i < 3; i++)
-        {
-            Transform t = null;
-            t = Button(parts[i], su, () => signup.SignUpBirthDay(t)).transform;
-            dateLabels[i] = Label(parts[i] + "Label", t);
-        }
+        for (int i = 0; i < 3; i++) dateLabels[i] = Label(parts[i] + "Label", Button(parts[i], su, signup.SignUpBirthDay).transform);
         signup.yearLabel = dateLabels[0];
         signup.monthLabel = dateLabels[1];
         signup.dayLabel = dateLabels[2];
@@ -367,7 +350,7 @@ public static partial class AppScene
         Pair(female, male);
         signup.genderMale = male.transform;
         signup.genderfeMale = female.transform;
-        signup.signBtnColl = Button("btn_signup", su, signup, "OnSignUp").GetComponent<BoxCollider>();
+        signup.signBtnColl = Button("btn_register", su, signup, "OnSignUp").GetComponent<BoxCollider>();
         Button("btn_policy", su, signup, "SingUpPolicy");
         Button("btn_terms", su, signup, "SignUpTerms");
         signup.errorPoup = Z(Go("signupError", su).Add<CsSignUpError>(), -150f);
@@ -398,11 +381,7 @@ public static partial class AppScene
         Button("btn_confirm", purchased.transform, () => pop.ClosePopUp(purchased));
         Button("btn_confirm", loginPopup.transform, pop, "CheckLoginPopUp");
         foreach (GameObject p in new[] { notEnough, purchase, store, loginPopup }) Button("btn_close", p.transform, () => pop.ClosePopUp(p));
-        for (int i = 1; i <= 5; i++)
-        {
-            GameObject tier = null;
-            tier = Button("coin_" + i + "tier", store.transform, () => pop.Purchase(tier)).gameObject;
-        }
+        for (int i = 1; i <= 5; i++) Button("coin_" + i + "tier", store.transform, t => pop.Purchase(t.gameObject));
         pop.loginManager = login;
         pop.buttonManager = bm;
 
@@ -518,7 +497,7 @@ public static partial class AppScene
         // Back key.
         back.settingManager = setting;
         back.btnManager = bm;
-        back.confirmBtn = confirm.transform;
+        back.confirmBtn = dataPopup.transform.FindChild("confirm_btn");
         back.dataPopup = dataPopup.gameObject;
         back.errorPopup = errorPopUp.gameObject;
         back.exitToast = Sprite("exitToast", r);
@@ -542,7 +521,8 @@ public static partial class AppScene
         app.defualtBackground = defaultBg;
         app.resizeContoller = box.gameObject;
         app.resizeContollerBtn = handle.gameObject;
-        app.StateChangeReceivers.AddRange(new[] { m, bm.transform, rec.transform, fx.transform, sel.transform, interaction.transform });
+        // Not the scene select: its OnStateChange would reset the picked scene on every arrival (savedIndex).
+        app.StateChangeReceivers.AddRange(new[] { m, bm.transform, rec.transform, fx.transform, interaction.transform });
         app.contiListener.AddRange(new[] { mainGo, bm.gameObject, rec.gameObject, sel.gameObject });
         app.animatorListener.AddRange(new[] { fac, rec.gameObject, fx.gameObject, replay.gameObject, interaction.gameObject });
         app.soundListener.Add(rec.gameObject);

@@ -77,7 +77,8 @@ public static partial class AppScene
         cm.resizeIndex = new[] { 1, 2, 3 };
         for (int i = 0; i <= 10; i++)
         {
-            cm.startAnim[i] = Ctl(name + "_start" + i, 1f, false, ("StartAudioPlay", 0f));
+            cm.startAnim[i] = i == 2 ? Ctl(name + "_start" + i, 1f, false, ("StartAudioPlay", 0f), ("StartPhotoAnim", 0f))
+                : Ctl(name + "_start" + i, 1f, false, ("StartAudioPlay", 0f));
             cm.talkAnim[i] = Ctl(name + "_talk" + i, 1f, true);
             cm.endAnim[i] = Ctl(name + "_end" + i, 1f, false, ("endAudioPlay", 0f), ("ScreenRecordindStop", 1f));
             string face = name + "_face" + i;
@@ -114,7 +115,11 @@ public static partial class AppScene
         Resizable(s);
         s.Add<CsScreenRecoringDone>();
         s.Add<CsBorderControl>();
-        if (index == 2) s.Add<CsBgControl>();
+        if (index == 2)   // the scene with its own background, and a photo background that moves
+        {
+            s.Add<CsBgControl>();
+            s.Add<CsPhotoAnim>().photoAnim = Ctl(name + "_photo", 2f);
+        }
         Node("bg", t);
         Node("pt", t);
         Transform cam = Cam("camera", t, 1 << CharLayer, 2f).transform;

@@ -91,6 +91,14 @@ public static partial class AppScene
         return Click(Grid(Box(Sprite(name, parent)).GetComponent<UISprite>()), new EventDelegate(call));
     }
 
+    // A handler that takes the tapped button itself (NGUI's delegate parameter set to the button).
+    static UISprite Button(string name, Transform parent, System.Action<Transform> handler)
+    {
+        UISprite s = null;
+        s = Button(name, parent, () => handler(s.transform));
+        return s;
+    }
+
     // Buttons of one screen each get a place of their own, so that a finger lands on the one it taps.
     static T Grid<T>(T c) where T : Component
     {

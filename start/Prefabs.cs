@@ -58,10 +58,13 @@ public static partial class AppScene
         mainT.glowPref = Asset("glow").Add<UITexture>().gameObject;
         for (int i = 0; i < 9; i++) mainT.glowSprite.Add(Blank());
 
+        // A tap on the hint (the part's own collider, before the dim) goes on to the next step.
         Transform cc = Go("characterControl", t).Add<CsTutorialCharacterControl>().transform;
+        Box(cc, 400f, 300f).center = new Vector3(0f, 300f, -1f);
         foreach (string n in new[] { "nexDim", "nextGlow", "dim", "t_album", "t_photoResize", "t_pickStory", "t_changeCharacter", "t_back", "t_done" })
             Sprite(n, cc);
         Box(cc.FindChild("dim"), 1080f, 1920f, false);
+        cc.FindChild("t_album").localPosition = new Vector3(-400f, -700f, 0f);
         Box(Sprite("album_img", cc.FindChild("t_album")), on: false).Add<UIButton>();
         Transform photo = cc.FindChild("t_photoResize");
         Sprite("circle", photo);

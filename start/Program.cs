@@ -25,7 +25,8 @@ public static class Program
 // What a user does on the way to the main screen, through the host's touches and clicks only.
 public static class User
 {
-    public static bool RunToMain(CsAppManager app, float seconds)
+    // Answers the mobile-data question with popupButton ("confirm_btn" or "dontagain_btn").
+    public static bool RunToMain(CsAppManager app, float seconds, string popupButton = "confirm_btn")
     {
         float introSeen = -1f;
         bool started = false;
@@ -48,7 +49,7 @@ public static class User
                 }
             }
             else if (popup.activeInHierarchy && !popup.animation.isPlaying)
-                Tap(popup.transform.FindChild("confirm_btn").gameObject);
+                Tap(popup.transform.FindChild(popupButton).gameObject);
             Host.Step();
         }
         return true;

@@ -74,17 +74,17 @@ namespace UnityEngine
             return condition();
         }
 
-        /// One frame, in Unity's order: messages, Start, Update, Invoke, coroutines, the engine's own work,
+        /// One frame, in Unity's order: Start, messages, Update, Invoke, coroutines, the engine's own work,
         /// LateUpdate, end-of-frame coroutines, then the objects destroyed during the frame.
         public static void Step()
         {
             frame++;
             now += FrameTime * Time.timeScale;
+            foreach (Behaviour b in behaviours.ToArray())
+                if (Ready(b) && !b.started) { b.started = true; Call(b, "Start", null, false); }
             List<Action> due = posted;
             posted = new List<Action>();
             foreach (Action a in due) Guard(a);
-            foreach (Behaviour b in behaviours.ToArray())
-                if (Ready(b) && !b.started) { b.started = true; Call(b, "Start", null, false); }
             foreach (Behaviour b in behaviours.ToArray()) if (Ready(b) && b.started) Call(b, "Update", null, false);
             foreach (Invocation i in invokes.ToArray())
             {
