@@ -75,7 +75,7 @@ namespace UnityEngine
         }
 
         /// One frame, in Unity's order: messages, Start, Update, Invoke, coroutines, the engine's own work,
-        /// LateUpdate, end-of-frame coroutines, then the objects destroyed during the frame.
+        /// LateUpdate, OnGUI, end-of-frame coroutines, then the objects destroyed during the frame.
         public static void Step()
         {
             frame++;
@@ -94,6 +94,7 @@ namespace UnityEngine
             RunRoutines(false);
             foreach (Behaviour b in behaviours.ToArray()) if (Ready(b)) Guard(b.EngineUpdate);
             foreach (Behaviour b in behaviours.ToArray()) if (Ready(b) && b.started) Call(b, "LateUpdate", null, false);
+            foreach (Behaviour b in behaviours.ToArray()) if (Ready(b) && b.started) Call(b, "OnGUI", null, false);
             RunRoutines(true);
             foreach (var d in doomed.ToArray())
                 if (now >= d.due - 1e-9 && doomed.Remove(d)) DestroyNow(d.obj);

@@ -61,6 +61,7 @@ namespace UnityEngine
         public void SetTexture(string propertyName, Texture texture) { props[propertyName] = texture; }
         public Texture GetTexture(string propertyName) { object v; return props.TryGetValue(propertyName, out v) ? (Texture)v : null; }
         public void SetTextureOffset(string propertyName, Vector2 offset) { props[propertyName + "_Offset"] = offset; }
+        public Vector2 GetTextureOffset(string propertyName) { object v; return props.TryGetValue(propertyName + "_Offset", out v) ? (Vector2)v : Vector2.zero; }
         public void SetTextureScale(string propertyName, Vector2 scale) { props[propertyName + "_Scale"] = scale; }
         public void SetColor(string propertyName, Color c) { props[propertyName] = c; }
         public Color GetColor(string propertyName) { object v; return props.TryGetValue(propertyName, out v) ? (Color)v : Color.white; }
@@ -213,6 +214,13 @@ namespace UnityEngine
 
     public static class GUI
     {
-        public static bool Button(Rect position, string text) { return false; }
+        // Pressed when a touch ends inside it this frame; GUI rects count y down from the top of the screen.
+        public static bool Button(Rect position, string text)
+        {
+            foreach (Touch t in Input.current)
+                if (t.phase == TouchPhase.Ended && t.position.x >= position.x && t.position.x < position.x + position.width
+                    && Screen.height - t.position.y >= position.y && Screen.height - t.position.y < position.yMax) return true;
+            return false;
+        }
     }
 }
