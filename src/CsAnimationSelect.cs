@@ -342,7 +342,8 @@ public class CsAnimationSelect : MonoBehaviour
     //애니매이션 상태 변경시 메소드
     void OnStateChange(CsAppManager.State state)
     {
-        if (state == CsAppManager.State.selectAnimation)
+        // Not after a scene pick (selectAnimation -> transition -> selectAnimation), which keeps savedIndex.
+        if (state == CsAppManager.State.selectAnimation && appManager.GetSavedState() != CsAppManager.State.selectAnimation)
         {
             ResetAnimation();
         }

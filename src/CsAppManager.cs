@@ -456,7 +456,8 @@ private void onHappyAPIResponse(string method, Hashtable response)
 
             if (isBuyGood)
             {
-                popUpManager.PopUp(popUpManager.GetPurchased());
+                // Waits for the purchase popup to finish closing; PopUp drops a request while it shows.
+                StartCoroutine(PopUpPurchased());
                 isBuyGood = false;
             }
             break;
@@ -740,6 +741,13 @@ public void GetGoodInfo(string goodID)
 public void BuyGood(string goodID)
 {
     apiHappy.buyGoodWithID(goodID);
+}
+
+IEnumerator PopUpPurchased()
+{
+    while (popUpManager.GetPurchase().activeSelf)
+        yield return null;
+    popUpManager.PopUp(popUpManager.GetPurchased());
 }
 #endregion
 
