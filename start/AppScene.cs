@@ -521,8 +521,7 @@ public static partial class AppScene
         app.defualtBackground = defaultBg;
         app.resizeContoller = box.gameObject;
         app.resizeContollerBtn = handle.gameObject;
-        // Not the scene select: its OnStateChange would reset the picked scene on every arrival (savedIndex).
-        app.StateChangeReceivers.AddRange(new[] { m, bm.transform, rec.transform, fx.transform, interaction.transform });
+        app.StateChangeReceivers.AddRange(new[] { m, bm.transform, rec.transform, fx.transform, sel.transform, interaction.transform });
         app.contiListener.AddRange(new[] { mainGo, bm.gameObject, rec.gameObject, sel.gameObject });
         app.animatorListener.AddRange(new[] { fac, rec.gameObject, fx.gameObject, replay.gameObject, interaction.gameObject });
         app.soundListener.Add(rec.gameObject);
