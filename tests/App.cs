@@ -18,11 +18,11 @@ public static class App
     }
 
     // Starts the app on the current device and runs it until the main screen shows the characters.
-    public static CsAppManager Start()
+    public static CsAppManager Start(string popupButton = "confirm_btn")
     {
         Host.Reset();
         CsAppManager app = AppScene.Build();
-        if (!User.RunToMain(app, 300f))
+        if (!User.RunToMain(app, 300f, popupButton))
             throw new Exception("main screen not reached:\n" + string.Join("\n", Host.Log));
         return app;
     }

@@ -5,12 +5,48 @@ using Xunit;
 public class StartTests
 {
     [Fact]
-    public void FirstStart_ReachesTheMainScreenWithBothCharacters()
+    public void FirstStart_GoesThroughTheTourAndDownloadsBothCharacters()
     {
         App.NewDevice();
-        CsAppManager app = App.Start();
+        CsAppManager app = App.Start("dontagain_btn");
 
-        Assert.Equal(2, app.mainManager.mainGridList.Count);
         Assert.True(File.Exists(App.DataPath + "/IntroDone.xml"));
+        Assert.True(File.Exists(App.DataPath + "/DataPopup.xml"));
+        Assert.Equal(new[] { "Bori", "Mongi" }, Names(app));
+    }
+
+    [Fact]
+    public void DataPopupConfirmed_WritesNothing()
+    {
+        App.NewDevice();
+        App.Start();
+
+        Assert.True(File.Exists(App.DataPath + "/IntroDone.xml"));
+        Assert.False(File.Exists(App.DataPath + "/DataPopup.xml"));
+    }
+
+    [Fact]
+    public void SecondStart_SkipsTheTourAndShowsBothCharactersDownloaded()
+    {
+        App.NewDevice();
+        App.Start("dontagain_btn");
+
+        Host.Reset();
+        CsAppManager app = AppScene.Build();
+        bool sawIntro = false, sawPopup = false;
+        Assert.True(Host.RunUntil(() =>
+        {
+            sawIntro |= app.interactiveIntro != null;
+            sawPopup |= app.connector.popup.activeInHierarchy;
+            return User.MainShown(app);
+        }, 60f));
+        Assert.False(sawIntro);
+        Assert.False(sawPopup);
+        Assert.Equal(new[] { "Bori", "Mongi" }, Names(app));
+    }
+
+    static string[] Names(CsAppManager app)
+    {
+        return app.mainManager.mainGridList.ConvertAll(c => c.GetComponent<CsDisplayCharacterInfo>().characterNameLabel.text).ToArray();
     }
 }
