@@ -33,6 +33,7 @@ public class CsPushTokenManager : MonoBehaviour
 			yield return null;
 		}
 		isSetToken = true;
+		if(appManager.IsLogin()) Register();
 	}
 
 	public void Register()

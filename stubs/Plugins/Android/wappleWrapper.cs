@@ -25,7 +25,7 @@ namespace com.wapplecloud.libwapple
 
         // Codes of HappyAPI.tError.
         const int UnknownUser = 100, InvalidPassword = 101, EmailIsAlreadyUsed = 103, ParameterMissing = 306,
-            PermissionDenied = 403, DataNotFound = 404, InvalidInputValue = 526;
+            PermissionDenied = 403, DataNotFound = 404, InvalidInputValue = 526, NetworkError = 800;
         const string Date = "2014-06-02T00:00:00.000Z";
 
         public const string ContentUrl = "http://content.local/";
@@ -35,6 +35,8 @@ namespace com.wapplecloud.libwapple
         public static readonly List<string> PasswordResets = new List<string>();
         public static readonly Dictionary<string, string> Devices = new Dictionary<string, string>();
         public static Account User { get; private set; }
+        // Set by a test: the device is offline, every answer is a network error.
+        public static bool Offline;
         public static string Locale { get; private set; }
         public static string Url { get; private set; }
 
@@ -48,7 +50,7 @@ namespace com.wapplecloud.libwapple
             Host.Resetting += () =>
             {
                 Accounts.Clear(); ShareLogs.Clear(); PasswordResets.Clear(); Devices.Clear();
-                User = null; Locale = Url = null;
+                User = null; Locale = Url = null; Offline = false;
             };
         }
 
@@ -108,6 +110,7 @@ namespace com.wapplecloud.libwapple
 
         static void Answer(string method, object data)
         {
+            if (Offline) { Fail(method, NetworkError, "network is unreachable"); return; }
             Send("onResponse", method + "|" + JsonSerializer.Serialize(new { result = new { data, error = 0, msg = "" } }));
         }
 

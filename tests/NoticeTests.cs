@@ -1,0 +1,146 @@
+using System;
+using System.IO;
+using com.wapplecloud.libwapple;
+using UnityEngine;
+using Xunit;
+
+public class NoticeTests
+{
+    [Fact]
+    public void NoticeBoard_ListsTheNoticesOfTheContentXml()
+    {
+        CsAppManager app = Boot();
+        OpenSetting(app);
+        User.Tap(app.settingManager.notice.gameObject);
+        Transform table = app.settingManager.sceneSettingNotice.GetComponent<CsNoticeManager>().table;
+        Assert.True(Host.RunUntil(() => table.childCount == 2, 5f));
+
+        CsNoticeBtn row = table.GetChild(0).GetComponent<CsNoticeBtn>();
+        Assert.Equal(new[] { "Welcome", "Record your voice and share it with friends.", "2014.06.02" },
+            new[] { row.title_text.text, row.content_text.text, row.date_text.text });
+        Assert.Equal("New scenes", table.GetChild(1).GetComponent<CsNoticeBtn>().title_text.text);
+
+        User.Tap(row.gameObject);
+        Host.Run(0.5f);
+        Assert.Equal(1f, row.contentBack.alpha);
+        User.Tap(app.settingManager.sceneSettingNotice.Find("btn_back").gameObject);
+        Host.Run(0.5f);
+        Assert.Equal(CsAppManager.State.setting, app.GetState());
+        Assert.False(row.isBoxOpen);
+        Assert.Equal(0f, row.contentBack.alpha);
+    }
+
+    [Fact]
+    public void Texts_FollowTheDeviceLanguage_AndOthersAreEnglish()
+    {
+        foreach (var (lang, story, art) in new[] { ("Indonesian", "Cerita", "id"), ("French", "Story", "en") })
+        {
+            CsAppManager app = Boot(lang);
+            Transform thumb = app.animationSelect.animationGrid.GetChild(0);
+            Assert.Equal(story, thumb.Find("tempLabel").GetComponent<UILabel>().text);
+            Assert.Same(Resources.Load("Localization/title_" + art), app.mainManager.logotitle.GetComponent<UITexture>().mainTexture);
+            Assert.Equal("atlas_" + art, app.GetComponent<CsAtlasSwitch>().atlasInfo[0].atlas.spriteMaterial.name);
+        }
+    }
+
+    [Fact]
+    public void Reminders_AreScheduledWithTheirTimes()
+    {
+        CsAppManager app = Boot();
+        string[] evening = PlayerPrefs.GetString("evening").Split(',', ':');
+        TimeSpan at = new TimeSpan(int.Parse(evening[4]), int.Parse(evening[5]), int.Parse(evening[6]));
+        Assert.InRange(at, new TimeSpan(18, 30, 0), new TimeSpan(18, 30, 2));
+        var start = Assert.Single(Prime31.EtceteraAndroid.Notifications);
+        Assert.Equal(86400, start.Seconds);
+        Assert.Equal("Your characters are waiting for your voice!", start.Text);
+        Assert.StartsWith(start.Id + ",", PlayerPrefs.GetString("start"));
+    }
+
+    [Fact]
+    public void LogIn_RegistersThePushIdOnTheBackEnd()
+    {
+        CsAppManager app = Boot(account: true);
+        Assert.True(Host.RunUntil(() => wappleWrapper.Devices.Count == 1, 5f));
+        Assert.Equal("YOUR_GCM_SENDER_ID-1", Assert.Single(wappleWrapper.Devices).Key);
+        Assert.Equal(Email, wappleWrapper.Devices["YOUR_GCM_SENDER_ID-1"]);
+    }
+
+    [Fact]
+    public void BackKey_ClosesTheEmperorPanel_AndTwiceOnMainQuits()
+    {
+        CsAppManager app = Boot();
+        User.Tap(app.mainManager.EmperorBtn);
+        Assert.True(Host.RunUntil(() => app.GetState() == CsAppManager.State.emperor, 2f));
+        Back();
+        Assert.True(Host.RunUntil(() => app.GetState() == CsAppManager.State.main, 2f));
+
+        Back();
+        CsAndroidBackBtn back = app.GetComponent<CsAndroidBackBtn>();
+        Assert.Equal("Press back again to quit.", back.labelToast.text);
+        Assert.False(Application.isQuit);
+        Back();
+        Assert.True(Application.isQuit);
+    }
+
+    [Fact]
+    public void FailedLoad_ShowsTheErrorBubble_AndClosingItQuits()
+    {
+        App.NewDevice();
+        Host.Reset();
+        wappleWrapper.Offline = true;
+        CsAppManager app = AppScene.Build();
+        User.RunToMain(app, 30f);
+        CsErrorPopUp bubble = app.errorManager.errorPopUp;
+        Assert.True(bubble.gameObject.activeInHierarchy);
+        Assert.Equal("Please check your network connection.", bubble.label.text);
+
+        User.Tap(bubble.transform.Find("btn_confirm").gameObject);
+        Host.Run(0.5f);
+        Assert.False(bubble.gameObject.activeSelf);
+        Assert.True(Application.isQuit);
+    }
+
+    [Fact]
+    public void OpenWeb_ShowsThePageInTheWebView()
+    {
+        CsAppManager app = Boot();
+        app.OpenWeb("http://example.com/help");
+        app.ShowWeb();
+        Assert.Equal("http://example.com/help", WebMediator.Url);
+        Assert.True(WebMediator.Visible);
+        app.closeWeb();
+        Assert.False(WebMediator.Visible);
+        Assert.Equal("about:blank", WebMediator.Url);
+    }
+
+    const string Email = "kim@example.com", Password = "secret1";
+
+    // Starts the app as App.Start does, with the device language and a saved log-in if asked.
+    static CsAppManager Boot(string lang = null, bool account = false)
+    {
+        App.NewDevice();
+        Environment.SetEnvironmentVariable("APP_LANGUAGE", lang);
+        Host.Reset();
+        if (account)
+        {
+            wappleWrapper.Accounts[Email] = new wappleWrapper.Account { Id = "u1", Email = Email, Password = Password, Coins = 20 };
+            File.WriteAllText(App.DataPath + "/AccountInfo.xml", "<InfoList><LoginInfo><IsLogin>true</IsLogin><Account>" + Email
+                + "</Account><Password>" + Password + "</Password></LoginInfo></InfoList>");
+        }
+        CsAppManager app = AppScene.Build();
+        Assert.True(User.RunToMain(app, 300f), string.Join("\n", Host.Log));
+        return app;
+    }
+
+    static void OpenSetting(CsAppManager app)
+    {
+        User.Tap(app.mainManager.setting.transform.GetChild(0).gameObject);
+        Assert.True(Host.RunUntil(() => app.GetState() == CsAppManager.State.setting, 2f));
+    }
+
+    static void Back()
+    {
+        Host.Back();
+        Host.Step();
+    }
+}
