@@ -33,7 +33,6 @@ public class CsPushTokenManager : MonoBehaviour
 			yield return null;
 		}
 		isSetToken = true;
-		if(appManager.IsLogin()) Register();
 	}
 
 	public void Register()

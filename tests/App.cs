@@ -11,7 +11,7 @@ public static class App
     public static void NewDevice()
     {
         string root = Path.Combine(Path.GetTempPath(), "voicestory-tests", Guid.NewGuid().ToString("N"));
-        Environment.SetEnvironmentVariable("APP_DATA_PATH", Path.Combine(root, "sdcard/Android/data/com.example.voicestory/files"));
+        Environment.SetEnvironmentVariable("APP_DATA_PATH", Path.Combine(root, "storage"));
         Environment.SetEnvironmentVariable("APP_CACHE_PATH", Path.Combine(root, "cache"));
         foreach (string name in new[] { "APP_LANGUAGE", "MIC_WAV", "ALBUM_PHOTO", "INSTALLED_APPS" })
             Environment.SetEnvironmentVariable(name, null);

@@ -15,16 +15,18 @@ namespace UnityEngine
 
         static Application() { Host.Resetting += () => isQuit = false; }
 
-        static string Folder(string setting, string fallback)
+        static string Folder(string setting, string fallback, string below)
         {
             string path = Environment.GetEnvironmentVariable(setting);
             if (string.IsNullOrEmpty(path)) path = Path.Combine(Path.GetTempPath(), "unity-app", fallback);
+            path = Path.Combine(path, below);
             Directory.CreateDirectory(path);
             return path;
         }
 
-        public static string persistentDataPath { get { return Folder("APP_DATA_PATH", "sdcard/Android/data/com.example.voicestory/files"); } }
-        public static string temporaryCachePath { get { return Folder("APP_CACHE_PATH", "cache"); } }
+        // APP_DATA_PATH is the device's storage; the app's own folder lies where Android puts it.
+        public static string persistentDataPath { get { return Folder("APP_DATA_PATH", "storage", "Android/data/com.example.voicestory/files"); } }
+        public static string temporaryCachePath { get { return Folder("APP_CACHE_PATH", "cache", ""); } }
         public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 
