@@ -157,7 +157,7 @@ public class CsShareManager : MonoBehaviour {
 
 		galleryPath = rootPath + "/DCIM/ZiZiVoice";
 
-		directoryPath = rootPath + "/.kamcord/" + developerKey + "-com.mivivo.zizivoice";
+		directoryPath = rootPath + "/.kamcord/" + developerKey + "-" + Directory.GetParent(Application.persistentDataPath).Name;
 
 		savePath = Application.persistentDataPath;
 
@@ -642,7 +642,7 @@ public class CsShareManager : MonoBehaviour {
 
 		// The leading "/" is part of the format string. It lets the name be concatenated onto
 		// savePath without a separator.
-		fileReName = System.DateTime.Now.ToString("/yyyyMMddHHmmss");
+		fileReName = System.DateTime.Now.ToString("/yyyyMMddHHmmss", System.Globalization.CultureInfo.InvariantCulture);
 	}
 	
 	public bool FileCheck (string filePath) {

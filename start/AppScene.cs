@@ -285,7 +285,6 @@ public static partial class AppScene
             t = Press(Button(n, share.androidBtnGrid.transform, () => share.SelectShare(t))).transform;
         }
         share.iosBtnGrid = Go("iosBtnGrid", share.shareButtons.transform);
-        share.deactList.Add(share.shareButtons);
         share.bgShare = Go("bgShare", st);
         share.backButton = Go("backButton", st);
         share.coinPlus2 = Go("coinPlus2", st);
@@ -294,6 +293,7 @@ public static partial class AppScene
         share.coinPlus2.SetActive(false);
         share.dim = Sprite("dim", st);
         share.bar = Sprite("bar", st);
+        share.deactList.Add(share.bar.gameObject);
         share.dim_P = Go("dimPanel", st).Add<UIPanel>().Off();
         share.timer = rec.timeCount;
         share.scriptMain = main;
