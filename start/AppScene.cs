@@ -271,7 +271,6 @@ public static partial class AppScene
         apps.AddRange(com.kakao.template.loginfree.AndroidPlugin.Apps);
         foreach (string n in apps) Press(Button(n, share.androidBtnGrid.transform, share.SelectShare));
         share.iosBtnGrid = Go("iosBtnGrid", share.shareButtons.transform);
-        share.deactList.Add(share.shareButtons);
         share.bgShare = Go("bgShare", st);
         share.backButton = Go("backButton", st);
         share.coinPlus2 = Go("coinPlus2", st);
@@ -280,6 +279,7 @@ public static partial class AppScene
         share.coinPlus2.SetActive(false);
         share.dim = Sprite("dim", st);
         share.bar = Sprite("bar", st);
+        share.deactList.Add(share.bar.gameObject);
         share.dim_P = Go("dimPanel", st).Add<UIPanel>().Off();
         share.timer = rec.timeCount;
         share.scriptMain = main;
