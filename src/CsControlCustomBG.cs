@@ -380,7 +380,7 @@ public class CsControlCustomBG : MonoBehaviour {
 		if(!needReturnPos)
 			return;
 
-		needReturnPos = true;
+		needReturnPos = false;
 		StartCoroutine("PosReset");
 	}
 

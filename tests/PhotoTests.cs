@@ -1,0 +1,171 @@
+using System;
+using System.IO;
+using SkiaSharp;
+using UnityEngine;
+using Xunit;
+
+public class PhotoTests
+{
+    [Fact]
+    public void AlbumPhoto_IsScaledDownAndFitsTheBackground()
+    {
+        CsAppManager app = SceneScreen(Jpeg(4000, 3000, false));
+        User.Tap(app.album.gameObject);
+        Assert.True(Host.RunUntil(() => app.customBG.activeSelf, 5f));
+
+        Texture photo = app.customBG.renderer.material.mainTexture;
+        Assert.Equal(2048, photo.width);
+        Assert.Equal(1536, photo.height);
+        Assert.Equal(new Vector3(1.125f, 0.84375f, 1f), app.customBG.transform.localScale);
+        Assert.False(app.defualtBackground.activeSelf);
+        Assert.False(app.photoLoading.activeSelf);
+    }
+
+    [Fact]
+    public void ExifOrientation6Photo_TurnsTheBackground()
+    {
+        CsAppManager app = SceneScreen(null);
+        Host.QueueMessage(app.album.name, "CustomBGSet", Jpeg(400, 300, true));
+        Host.Step();
+
+        Assert.True(app.rot90);
+        Assert.Equal(270f, app.customBG.transform.parent.eulerAngles.z, 3);
+        Assert.Equal(new Vector3(2f, 1.5f, 1.5f), app.customBG.transform.localScale);
+        Assert.False(app.defualtBackground.activeSelf);
+    }
+
+    [Fact]
+    public void PinchAndRelease_GrowWithinTheLimitAndSpringBack()
+    {
+        CsAppManager app = SceneScreen(Jpeg(4000, 3000, false));
+        User.Tap(app.album.gameObject);
+        Host.RunUntil(() => app.customBG.activeSelf, 5f);
+        Transform bg = app.customBG.transform;
+        float width = bg.localScale.x;
+
+        Vector3 a = new Vector3(400f, -600f, 0f);
+        Fingers(app, TouchPhase.Began, a);
+        Assert.True(Host.RunUntil(() => app.GetState() == CsAppManager.State.controllBG, 2f));
+        for (int i = 1; i <= 10; i++) Fingers(app, TouchPhase.Moved, a + new Vector3(-20f * i, 0f, 0f));
+        a += new Vector3(-200f, 0f, 0f);
+        Fingers(app, TouchPhase.Stationary, a, a + new Vector3(0f, 100f, 0f));
+        for (int i = 1; i <= 20; i++) Fingers(app, TouchPhase.Moved, a, a + new Vector3(0f, 100f + 75f * i, 0f));
+        float grown = bg.localScale.x / width;
+        Assert.InRange(grown, 12f, 15f);
+        float limit = (bg.localScale.x - 1.125f) / 2f;
+        Assert.True(Math.Abs(bg.position.x) > limit);
+
+        Fingers(app, TouchPhase.Ended, a, a);
+        Host.SetTouches();
+        Host.Run(3f);
+        Assert.InRange(Math.Abs(bg.position.x), 0f, limit + 0.01f);
+        Assert.Equal(grown, bg.localScale.x / width);
+        Assert.Equal(CsAppManager.State.selectAnimation, app.GetState());
+    }
+
+    [Fact]
+    public void HandleDraggedToTwiceItsDistance_ScalesCharacterAndEffectBy2()
+    {
+        CsAppManager app = SceneScreen(null);
+        User.Tap(app.animationSelect.animationGrid.FindChild("anim_1").gameObject);
+        CsContiManager scenes = app.GetContiManager();
+        Assert.True(Host.RunUntil(() => scenes.saveCharIndex == 1, 5f));
+        Assert.True(Host.RunUntil(() => !scenes.IsPlaying() && app.resizeContollerBtn.GetComponent<BoxCollider>().enabled, 20f));
+        Transform box = app.resizeContoller.transform, handle = app.resizeContollerBtn.transform;
+        GameObject character = scenes.GetsaveChar();
+        Transform pivot = character.GetComponent<CsResizeController>().pivot.transform;
+        EffectScale effect = character.GetComponentInChildren<EffectScale>();
+        ParticleSystem particles = effect.GetComponent<ParticleSystem>();
+        Vector3 size = pivot.localScale, effectSize = effect.transform.localScale;
+        float particle = particles.startSize;
+
+        Vector3 from = handle.position + new Vector3(60f, 60f, 0f), to = box.position + (handle.position - box.position) * 2f;
+        Fingers(app, TouchPhase.Began, from);
+        for (int i = 1; i <= 10; i++) Fingers(app, TouchPhase.Moved, Vector3.Lerp(from, to, i / 10f));
+        Fingers(app, TouchPhase.Ended, to);
+        Host.SetTouches();
+        Host.Step();
+
+        Assert.Equal(2f * size.x, pivot.localScale.x, 2);
+        Assert.Equal(2f * size.y, pivot.localScale.y, 2);
+        Assert.Equal(2f * effectSize.x, effect.transform.localScale.x, 2);
+        Assert.Equal(2f * particle, particles.startSize, 2);
+    }
+
+    [Fact]
+    public void CancelledPick_KeepsTheBuiltInBackground()
+    {
+        CsAppManager app = SceneScreen(null);
+        User.Tap(app.album.gameObject);
+        Host.Run(1f);
+
+        Assert.False(app.photoLoading.activeSelf);
+        Assert.False(app.customBG.activeSelf);
+        Assert.True(app.defualtBackground.activeSelf);
+    }
+
+    // A returning user (tutorial done) picks the first character, records, picks an effect and goes Next.
+    static CsAppManager SceneScreen(string photo)
+    {
+        App.NewDevice();
+        Directory.CreateDirectory(App.DataPath);
+        File.WriteAllText(App.DataPath + "/TutorialDone.xml", "<TutorialDone />");
+        Environment.SetEnvironmentVariable("ALBUM_PHOTO", photo);
+        CsAppManager app = App.Start();
+        CsRecordingManager rec = app.btnManager.transRecordingManager.GetComponent<CsRecordingManager>();
+        User.Tap(app.mainManager.mainGridList[0]);
+        Host.RunUntil(() => app.GetState() == CsAppManager.State.recordSetting, 10f);
+        Host.Run(2f);
+        User.Tap(rec.recordBtn);
+        Host.RunUntil(() => app.GetState() == CsAppManager.State.recording, 10f);
+        Host.Run(2f);
+        User.Tap(rec.recordBtn);
+        Host.RunUntil(() => app.GetState() == CsAppManager.State.selectEffect, 10f);
+        Host.Run(1f);
+        User.Tap(app.uiVoiceEffect.GetComponent<CsVoiceEffect>().effectGrid.FindChild("robot").gameObject);
+        Host.Run(3f);
+        User.Tap(app.btnManager.btnNext);
+        Assert.True(Host.RunUntil(() => app.GetState() == CsAppManager.State.selectAnimation, 10f));
+        Host.Run(3f);
+        return app;
+    }
+
+    Touch[] fingers = new Touch[0];
+
+    // Fingers at these points of the UI world for one frame, each moved from where it was.
+    void Fingers(CsAppManager app, TouchPhase phase, params Vector3[] points)
+    {
+        Touch[] touches = new Touch[points.Length];
+        for (int i = 0; i < points.Length; i++)
+        {
+            Vector2 p = app.uiCamere.WorldToScreenPoint(points[i]);
+            touches[i] = new Touch { phase = phase, position = p, deltaPosition = i < fingers.Length ? p - fingers[i].position : Vector2.zero };
+        }
+        Host.SetTouches(fingers = touches);
+        Host.Step();
+    }
+
+    // A JPEG of that size in a temp file; with rotate, an EXIF segment saying orientation 6.
+    static string Jpeg(int w, int h, bool rotate)
+    {
+        byte[] data;
+        using (SKBitmap bmp = new SKBitmap(w, h))
+        {
+            bmp.Erase(SKColors.SkyBlue);
+            data = bmp.Encode(SKEncodedImageFormat.Jpeg, 80).ToArray();
+        }
+        if (rotate)
+        {
+            byte[] exif = { 0xFF, 0xE1, 0, 34, (byte)'E', (byte)'x', (byte)'i', (byte)'f', 0, 0, (byte)'M', (byte)'M', 0, 42, 0, 0, 0, 8,
+                0, 1, 0x01, 0x12, 0, 3, 0, 0, 0, 1, 0, 6, 0, 0, 0, 0, 0, 0 };
+            byte[] all = new byte[data.Length + exif.Length];
+            all[0] = 0xFF; all[1] = 0xD8;
+            exif.CopyTo(all, 2);
+            Array.Copy(data, 2, all, 2 + exif.Length, data.Length - 2);
+            data = all;
+        }
+        string path = Path.Combine(Path.GetTempPath(), "voicestory-tests", Guid.NewGuid().ToString("N") + ".jpg");
+        File.WriteAllBytes(path, data);
+        return path;
+    }
+}
