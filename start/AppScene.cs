@@ -120,7 +120,7 @@ public static partial class AppScene
         main.mainGrid.cellHeight = 560f;
         main.backgroundContainer = Z(Go("backgroundContainer", m).Add<UIPanel>(), 10f).transform;
         main.btnBack = Go("btnBack", m);
-        Box(main.btnBack.transform, 158f, 123f);
+        Box(main.btnBack.transform, 158f, 123f).center = new Vector3(0f, -58f, -500f);
         main.btnBack.Add<CsSlideMainUp>();
         main.btnBack.SetActive(false);
         main.EmperorBtn = Button("emperorBtn", m, main, "EmperorIn").gameObject;
@@ -337,10 +337,11 @@ public static partial class AppScene
         Transform su = signup.transform;
         string[] fields = { "SignUpID", "SignUpPassword", "SignUpPasswordConfirm", "SignUpName" };
         signup.transSignup = new Transform[4];
-        for (int i = 0; i < 4; i++) signup.transSignup[i] = TextInput("input_" + fields[i], su, new EventDelegate(signup, fields[i])).transform;
+        Transform form = Node("form", su);   // the part CsInputLayout lifts over the keyboard
+        for (int i = 0; i < 4; i++) signup.transSignup[i] = TextInput("input_" + fields[i], form, new EventDelegate(signup, fields[i])).transform;
         UIInput[] inputs = new UIInput[4];
         for (int i = 0; i < 4; i++) inputs[i] = signup.transSignup[i].GetComponent<UIInput>();
-        signup.Add<CsInputLayout>().inputArray = inputs;
+        form.Add<CsInputLayout>().inputArray = inputs;
         UILabel[] dateLabels = new UILabel[3];
         string[] parts = { "year", "month", "day" };
         for (int i = 0; i < 3; i++)
@@ -542,7 +543,8 @@ public static partial class AppScene
         app.defualtBackground = defaultBg;
         app.resizeContoller = box.gameObject;
         app.resizeContollerBtn = handle.gameObject;
-        app.StateChangeReceivers.AddRange(new[] { m, bm.transform, rec.transform, fx.transform, sel.transform, interaction.transform });
+        // Not CsAnimationSelect: its OnStateChange would zero savedIndex after each pick (no replay, no lock gate).
+        app.StateChangeReceivers.AddRange(new[] { m, bm.transform, rec.transform, fx.transform, interaction.transform });
         app.contiListener.AddRange(new[] { mainGo, bm.gameObject, rec.gameObject, sel.gameObject });
         app.animatorListener.AddRange(new[] { fac, rec.gameObject, fx.gameObject, replay.gameObject, interaction.gameObject });
         app.soundListener.Add(rec.gameObject);

@@ -1,0 +1,156 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// Make a video: pick a character, record a voice, pick a voice effect, pick and play a story scene.
+public class VideoTests
+{
+    const int Rate = 8000;
+    static CsAppManager app;
+    static CsRecordingManager Rec { get { return app.mainManager.recordingManager; } }
+    static CsAppManager.State State { get { return app.GetState(); } }
+
+    [Fact]
+    public void RecordTwoSeconds_TalkWavHoldsTheMicrophoneSamples()
+    {
+        short[] mic = Start();
+        Record(0, 2f);
+        Assert.Equal("00:02", Rec.timeLabel.text);
+        Assert.True(Host.RunUntil(() => State == CsAppManager.State.selectEffect, 5f));
+        ToScenes();
+
+        short[] take = ReadWav(App.DataPath + "/talk.wav");
+        Assert.InRange(take.Length, Rate * 2, Rate * 2 + Rate / 10);
+        for (int i = 0; i < take.Length; i++) Assert.InRange(take[i] - mic[i], -2, 2);
+        Assert.Equal(take.Length, app.audio.clip.samples);
+    }
+
+    [Fact]
+    public void RobotButton_SetsTheEnginesRobotEffect()
+    {
+        Start();
+        Record(0, 2f);
+        Assert.True(Host.RunUntil(() => State == CsAppManager.State.selectEffect, 5f));
+        Host.Run(2f);
+        GameObject robot = app.uiVoiceEffect.Find("effectGrid/robot").gameObject;
+        User.Tap(robot);
+
+        Assert.Equal(RASBridge.kVoiceEffect.ROBOT, RASBridge.Effect);
+        Assert.Equal(robot.transform, app.uiVoiceEffect.GetComponent<CsVoiceEffect>().selectLight.parent);
+        Assert.True(app.IsPlaying());
+    }
+
+    [Fact]
+    public void PickedScene_PlaysToItsEndWithTheVoiceAndTheTalkFaceWhileLoud()
+    {
+        Start();
+        Record(0, 2f);
+        Assert.True(Host.RunUntil(() => State == CsAppManager.State.selectEffect, 5f));
+        ToScenes();
+        CsContiManager conti = app.GetContiManager();
+        User.Tap(app.animationSelect.animationGrid.Find("anim_1").gameObject);
+
+        bool talked = false, ended = false;
+        int loud = 0, talkFace = 0;
+        for (int i = 0; i < 60 * 8; i++)
+        {
+            Host.Step();
+            Animator a = conti.saveChar.GetComponent<Animator>();
+            string ctl = a.runtimeAnimatorController.name;
+            if (ctl == "Bori_talk1" && app.audio.isPlaying)
+            {
+                talked = true;
+                if (app.GetMicLevel(app.GetAudioTime()) > 0.3f)
+                {
+                    loud++;
+                    if (conti.charFace.Library == conti.talkFaces[1]) talkFace++;
+                }
+            }
+            if (ctl == "Bori_end1") ended = talked && !app.audio.isPlaying;
+        }
+        Assert.Equal("Bori_scene1(Clone)", conti.saveChar.name);
+        Assert.True(talked && ended);
+        Assert.True(loud > 30 && talkFace >= loud - 3, loud + " loud frames, " + talkFace + " with the talk face");
+        Assert.Equal(conti.endFaces[1], conti.charFace.Library);
+    }
+
+    [Fact]
+    public void Recording_StopsByItselfAt30Seconds()
+    {
+        Start();
+        Record(0, 0f);
+        Assert.True(Host.RunUntil(() => State != CsAppManager.State.recording, 35f));
+        Assert.True(Host.RunUntil(() => State == CsAppManager.State.selectEffect, 5f));
+
+        Assert.False(app.IsRecording());
+        Assert.Equal("00:30", Rec.timeLabel.text);
+        Assert.InRange(app.GetContiManager().recordedTime, 30f, 30.2f);
+    }
+
+    [Fact]
+    public void PrevWhileRecording_CancelsTheTake()
+    {
+        Start();
+        Record(0, 1f);
+        User.Tap(app.btnManager.btnPrev);
+        Assert.True(Host.RunUntil(() => State == CsAppManager.State.main, 5f));
+
+        Assert.False(app.IsRecording());
+        Assert.Equal("00:00", Rec.timeLabel.text);
+        Assert.True(Rec.recordBtn.activeSelf);
+        Assert.True(app.mainManager.gameObject.activeSelf);
+    }
+
+    // A device that has done the tutorial, with a microphone that alternates half seconds loud and quiet.
+    static short[] Start()
+    {
+        App.NewDevice();
+        short[] s = new short[Rate * 40];
+        for (int i = 0; i < s.Length; i++) s[i] = (short)(i / (Rate / 2) % 2 == 0 ? 26000 * Math.Sin(i * 0.3) : 300);
+        string wav = Path.Combine(Path.GetTempPath(), "mic" + Guid.NewGuid().ToString("N") + ".wav");
+        using (var w = new BinaryWriter(File.Create(wav)))
+        {
+            w.Write(0x46464952); w.Write(36 + s.Length * 2); w.Write(0x45564157);
+            w.Write(0x20746d66); w.Write(16); w.Write((short)1); w.Write((short)1);
+            w.Write(Rate); w.Write(Rate * 2); w.Write((short)2); w.Write((short)16);
+            w.Write(0x61746164); w.Write(s.Length * 2);
+            foreach (short v in s) w.Write(v);
+        }
+        Environment.SetEnvironmentVariable("MIC_WAV", wav);
+        Directory.CreateDirectory(App.DataPath);
+        File.WriteAllText(App.DataPath + "/TutorialDone.xml", "<TutorialDone />");
+        app = App.Start();
+        return s;
+    }
+
+    // Picks the card, taps record, lets it count down, records for the given seconds and taps stop.
+    static void Record(int card, float seconds)
+    {
+        User.Tap(app.mainManager.mainGridList[card]);
+        Assert.True(Host.RunUntil(() => State == CsAppManager.State.recordSetting, 10f));
+        Host.Run(1f);
+        User.Tap(Rec.recordBtn);
+        Assert.True(Host.RunUntil(() => State == CsAppManager.State.recording, 10f));
+        Assert.True(app.IsRecording());
+        if (seconds <= 0f) return;
+        Host.Run(seconds);
+        User.Tap(Rec.recordBtn);
+    }
+
+    static void ToScenes()
+    {
+        Host.Run(2f);
+        User.Tap(app.btnManager.btnNext);
+        Assert.True(Host.RunUntil(() => State == CsAppManager.State.selectAnimation && !app.animationSelect.isPress, 10f));
+        Host.Run(1f);
+    }
+
+    static short[] ReadWav(string path)
+    {
+        byte[] b = File.ReadAllBytes(path);
+        short[] s = new short[BitConverter.ToInt32(b, 40) / 2];
+        for (int i = 0; i < s.Length; i++) s[i] = BitConverter.ToInt16(b, 44 + i * 2);
+        return s;
+    }
+}
