@@ -121,7 +121,7 @@ public static partial class AppScene
         main.mainGrid.cellHeight = 560f;
         main.backgroundContainer = Z(Go("backgroundContainer", m).Add<UIPanel>(), 10f).transform;
         main.btnBack = Go("btnBack", m);
-        Box(main.btnBack.transform, 158f, 123f);
+        Box(main.btnBack.transform, 158f, 123f).center = new Vector3(0f, -58f, -500f);
         main.btnBack.Add<CsSlideMainUp>();
         main.btnBack.SetActive(false);
         main.EmperorBtn = Button("emperorBtn", m, main, "EmperorIn").gameObject;
