@@ -110,7 +110,9 @@ public class CsTutorialManager : MonoBehaviour
     IEnumerator Finish()
     {
         yield return new WaitForSeconds(delayTime);
-        GetAppManager().TutorialDone();
+        // On the login screen the log-in ends it.
+        if (GetAppManager().GetState() != CsAppManager.State.login)
+            GetAppManager().TutorialDone();
     }
 
     public void StartNextStep()
