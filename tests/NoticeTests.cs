@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using com.wapplecloud.libwapple;
 using UnityEngine;
 using Xunit;
@@ -44,9 +45,9 @@ public class NoticeTests
     }
 
     [Fact]
-    public void Reminders_AreScheduledWithTheirTimes()
+    public void Reminders_AreScheduledWithTheirTimes_AndAPurchaseCancelsTheShareOne()
     {
-        CsAppManager app = Boot();
+        CsAppManager app = Boot(loggedIn: true);
         string[] evening = PlayerPrefs.GetString("evening").Split(',', ':');
         TimeSpan at = new TimeSpan(int.Parse(evening[4]), int.Parse(evening[5]), int.Parse(evening[6]));
         Assert.InRange(at, new TimeSpan(18, 30, 0), new TimeSpan(18, 30, 2));
@@ -54,25 +55,58 @@ public class NoticeTests
         Assert.Equal(86400, start.Seconds);
         Assert.Equal("Your characters are waiting for your voice!", start.Text);
         Assert.StartsWith(start.Id + ",", PlayerPrefs.GetString("start"));
+
+        ToScenes(app);
+        User.Tap(app.btnManager.btnNext);
+        CsShareManager share = app.btnManager.transShareManager.GetComponent<CsShareManager>();
+        Assert.True(Host.RunUntil(() => app.GetState() == CsAppManager.State.share && share.isVideo && !share.dim_P.gameObject.activeSelf, 60f));
+        User.Tap(share.androidBtnGrid.transform.FindChild("gallery").gameObject);
+        Host.Run(1.1f);
+        Assert.StartsWith(Prime31.EtceteraAndroid.Notifications.Single(n => n.Seconds == 3600).Id + ",", PlayerPrefs.GetString("share"));
+
+        User.Tap(app.btnManager.btnPrev);
+        Assert.True(Host.RunUntil(() => app.GetState() == CsAppManager.State.selectAnimation, 10f));
+        User.Tap(Locked(app, app.popUpManager.GetPurchase()).transform.FindChild("btn_confirm").gameObject);
+        Assert.True(Host.RunUntil(() => app.popUpManager.GetPurchased().activeSelf, 3f));
+        Assert.Equal(new[] { start }, Prime31.EtceteraAndroid.Notifications);
     }
 
     [Fact]
-    public void LogIn_RegistersThePushIdOnTheBackEnd()
+    public void LogIn_RegistersThePushIdOnTheBackEnd_AndLogOutUnregistersIt()
     {
-        CsAppManager app = Boot(account: true);
-        Assert.True(Host.RunUntil(() => wappleWrapper.Devices.Count == 1, 5f));
-        Assert.Equal("YOUR_GCM_SENDER_ID-1", Assert.Single(wappleWrapper.Devices).Key);
+        CsAppManager app = Boot();
+        ToScenes(app);
+        CsLoginManager login = ToLogin(app);
+        login.transID.GetComponent<UIInput>().Type(Email);
+        login.transPassword.GetComponent<UIInput>().Type(Password);
+        Assert.Empty(wappleWrapper.Devices);
+        User.Tap(login.loginBtnColl.gameObject);
+        Assert.True(Host.RunUntil(() => app.IsLogin() && wappleWrapper.Devices.Count == 1, 5f));
         Assert.Equal(Email, wappleWrapper.Devices["YOUR_GCM_SENDER_ID-1"]);
+
+        BackToMain(app);
+        OpenSetting(app);
+        User.Tap(app.settingManager.logoutButton);
+        Assert.True(Host.RunUntil(() => !app.IsLogin(), 5f));
+        Assert.Empty(wappleWrapper.Devices);
     }
 
     [Fact]
-    public void BackKey_ClosesTheEmperorPanel_AndTwiceOnMainQuits()
+    public void BackKey_ClosesTheEmperorPanel_LeavesTheLoginScreen_AndTwiceOnMainQuits()
     {
         CsAppManager app = Boot();
         User.Tap(app.mainManager.EmperorBtn);
         Assert.True(Host.RunUntil(() => app.GetState() == CsAppManager.State.emperor, 2f));
         Back();
         Assert.True(Host.RunUntil(() => app.GetState() == CsAppManager.State.main, 2f));
+
+        ToScenes(app);
+        UIInput id = ToLogin(app).transID.GetComponent<UIInput>();
+        id.Type(Email);
+        Back();
+        Assert.True(Host.RunUntil(() => app.GetState() == CsAppManager.State.selectAnimation, 5f));
+        Assert.Equal("", id.value);
+        BackToMain(app);
 
         Back();
         CsAndroidBackBtn back = app.GetComponent<CsAndroidBackBtn>();
@@ -115,21 +149,68 @@ public class NoticeTests
 
     const string Email = "kim@example.com", Password = "secret1";
 
-    // Starts the app as App.Start does, with the device language and a saved log-in if asked.
-    static CsAppManager Boot(string lang = null, bool account = false)
+    // Starts the app as App.Start does, past the tutorial, with the device language and a saved log-in if asked.
+    static CsAppManager Boot(string lang = null, bool loggedIn = false)
     {
         App.NewDevice();
         Environment.SetEnvironmentVariable("APP_LANGUAGE", lang);
-        Host.Reset();
-        if (account)
-        {
-            wappleWrapper.Accounts[Email] = new wappleWrapper.Account { Id = "u1", Email = Email, Password = Password, Coins = 20 };
+        Directory.CreateDirectory(App.DataPath);
+        File.WriteAllText(App.DataPath + "/TutorialDone.xml", "<TutorialDone />");
+        if (loggedIn)
             File.WriteAllText(App.DataPath + "/AccountInfo.xml", "<InfoList><LoginInfo><IsLogin>true</IsLogin><Account>" + Email
                 + "</Account><Password>" + Password + "</Password></LoginInfo></InfoList>");
-        }
+        Host.Reset();
+        wappleWrapper.Accounts[Email] = new wappleWrapper.Account { Id = "u1", Email = Email, Password = Password, Coins = 20 };
         CsAppManager app = AppScene.Build();
         Assert.True(User.RunToMain(app, 300f), string.Join("\n", Host.Log));
+        Assert.True(Host.RunUntil(() => app.IsLogin() == loggedIn, 10f));
         return app;
+    }
+
+    // The paid character, a three-second take, no effect, on to the scene screen.
+    static void ToScenes(CsAppManager app)
+    {
+        User.Tap(app.mainManager.mainGridList[1]);
+        GameObject rec = app.btnManager.transRecordingManager.GetComponent<CsRecordingManager>().recordBtn;
+        Assert.True(Host.RunUntil(() => app.GetState() == CsAppManager.State.recordSetting && rec.GetComponent<BoxCollider>().enabled, 30f));
+        User.Tap(rec);
+        Assert.True(Host.RunUntil(() => app.GetState() == CsAppManager.State.recording, 10f));
+        Host.Run(3f);
+        User.Tap(rec);
+        Assert.True(Host.RunUntil(() => app.GetState() == CsAppManager.State.selectEffect, 10f));
+        Host.Run(2f);
+        User.Tap(app.btnManager.btnNext);
+        Assert.True(Host.RunUntil(() => app.GetState() == CsAppManager.State.selectAnimation && !app.animationSelect.isPress, 20f));
+        Host.Run(1f);
+    }
+
+    // Picks the locked last scene and taps Next; the given popup shows.
+    static GameObject Locked(CsAppManager app, GameObject popup)
+    {
+        User.Tap(app.animationSelect.animationGrid.GetChild(10).gameObject);
+        Host.Run(1f);
+        User.Tap(app.btnManager.btnNext);
+        Assert.True(Host.RunUntil(() => popup.activeSelf && !popup.animation.isPlaying, 3f));
+        return popup;
+    }
+
+    // Logged out, a locked scene asks to log in; its confirm opens the login screen.
+    static CsLoginManager ToLogin(CsAppManager app)
+    {
+        User.Tap(Locked(app, app.popUpManager.GetLoging()).transform.FindChild("btn_confirm").gameObject);
+        Assert.True(Host.RunUntil(() => app.GetState() == CsAppManager.State.login, 5f));
+        return app.logingManager;
+    }
+
+    // The back key, pressed screen by screen until the main screen shows.
+    static void BackToMain(CsAppManager app)
+    {
+        for (int i = 0; i < 10 && app.GetState() != CsAppManager.State.main; i++)
+        {
+            Back();
+            Host.Run(1f);
+        }
+        Assert.Equal(CsAppManager.State.main, app.GetState());
     }
 
     static void OpenSetting(CsAppManager app)
