@@ -12,14 +12,14 @@ public class AccountTests
     [Fact]
     public void SignUp_SettingsShowThreeCoinsAndAccountInfoHoldsTheAccount()
     {
-        CsAppManager app = Start(true, false);
+        CsAppManager app = Start(false);
         SignUp(app, Mail, "Kim");
         Assert.True(Host.RunUntil(() => app.btnManager.coinPlus3.activeSelf, 2f));
         Assert.Equal(Mail, wappleWrapper.User.Email);
         wappleWrapper.Account a = wappleWrapper.Accounts[Mail];
         Assert.Equal((3, 2001, 5, 17, false), (a.Coins, a.Year, a.Month, a.Day, a.IsMale));
         ToMain(app);
-        OpenSettings(app);
+        App.OpenSettings(app);
         Assert.Equal("3", app.settingManager.userCoins.text);
         Assert.True(app.settingManager.logoutButton.activeInHierarchy);
         string xml = File.ReadAllText(App.DataPath + "/AccountInfo.xml");
@@ -30,10 +30,10 @@ public class AccountTests
     [Fact]
     public void NextStart_LogsInByItself()
     {
-        SignUp(Start(true, false), Mail, "Kim");
-        CsAppManager app = Start(false, true);
+        SignUp(Start(false), Mail, "Kim");
+        CsAppManager app = App.Start();
         Assert.Equal(Mail, wappleWrapper.User.Email);
-        OpenSettings(app);
+        App.OpenSettings(app);
         Assert.Equal("3", app.settingManager.userCoins.text);
         Assert.True(app.settingManager.logoutButton.activeInHierarchy);
     }
@@ -41,17 +41,15 @@ public class AccountTests
     [Fact]
     public void WrongPassword_ShowsTheLoginError_TheRightOneLogsIn()
     {
-        SignUp(Start(true, false), Mail, "Kim");
-        CsAppManager app = Start(true, true);
+        SignUp(Start(false), Mail, "Kim");
+        CsAppManager app = Start(true);
         ToLogin(app);
         CsLoginManager login = app.logingManager;
-        login.transID.GetComponent<UIInput>().Type(Mail);
-        login.transPassword.GetComponent<UIInput>().Type("wrong");
-        Tap(login.loginBtnColl.gameObject);
+        App.LogIn(login, Mail, "wrong");
         Assert.True(login.loginError.gameObject.activeSelf);
         Assert.Equal("Please check your e-mail or password.", login.loginError.label.text);
         Assert.False(login.loginBtnColl.enabled);
-        Tap(Child(login.loginError.transform, "btn_close"));
+        App.TapButton(login.loginError.gameObject, "btn_close");
         Host.Run(1f);
         Assert.False(login.loginError.gameObject.activeSelf);
         Assert.True(login.loginBtnColl.enabled);
@@ -67,7 +65,7 @@ public class AccountTests
     [Fact]
     public void EmptyName_ShowsItsErrorAndSendsNothing()
     {
-        CsAppManager app = Start(true, false);
+        CsAppManager app = Start(false);
         SignUp(app, Mail, "");
         CsSignUpError error = app.signupManager.errorPoup;
         Assert.True(error.gameObject.activeSelf);
@@ -79,12 +77,12 @@ public class AccountTests
     [Fact]
     public void TakenEmail_ShowsItsError()
     {
-        SignUp(Start(true, false), Mail, "Kim");
-        CsAppManager app = Start(true, true);
+        SignUp(Start(false), Mail, "Kim");
+        CsAppManager app = Start(true);
         SignUp(app, Mail, "Lee");
         CsSignUpError error = app.signupManager.errorPoup;
         Assert.Equal("This e-mail is already in use.", error.label.text);
-        Tap(Child(error.transform, "btn_close"));
+        App.TapButton(error.gameObject, "btn_close");
         Host.Run(1f);
         Assert.False(error.gameObject.activeSelf);
         Assert.True(app.signupManager.signBtnColl.enabled);
@@ -94,10 +92,10 @@ public class AccountTests
     [Fact]
     public void LogOut_RemovesAccountInfo()
     {
-        CsAppManager app = Start(true, false);
+        CsAppManager app = Start(false);
         SignUp(app, Mail, "Kim");
         ToMain(app);
-        OpenSettings(app);
+        App.OpenSettings(app);
         CsSettingManager setting = app.settingManager;
         Tap(setting.logoutButton);
         Assert.False(File.Exists(App.DataPath + "/AccountInfo.xml"));
@@ -112,7 +110,7 @@ public class AccountTests
     [Fact]
     public void PasswordReset_ReachesTheBackEnd()
     {
-        CsAppManager app = Start(true, false);
+        CsAppManager app = Start(false);
         ToLogin(app);
         CsPasswordFind find = app.logingManager.passwordFind;
         Tap(Child(app.logingManager.transform, "btn_findPassword"));
@@ -125,40 +123,20 @@ public class AccountTests
     }
 
     // A new device has finished the tutorial and shared three times, so the scene screen's Next asks for a
-    // login; a restart keeps the server's accounts.
-    static CsAppManager Start(bool newDevice, bool keepAccounts)
+    // login; with keepAccounts the server still knows the accounts signed up so far.
+    static CsAppManager Start(bool keepAccounts)
     {
         var accounts = wappleWrapper.Accounts.Values.ToList();
-        if (newDevice)
-        {
-            App.NewDevice();
-            Directory.CreateDirectory(App.DataPath);
-            File.WriteAllText(App.DataPath + "/TutorialDone.xml", "<TutorialDone />");
-            File.WriteAllText(App.DataPath + "/ShareCount.xml", "<ShareCount><_1 /><_2 /><_3 /></ShareCount>");
-        }
-        Host.Reset();
+        App.NewDevice(true);
+        File.WriteAllText(App.DataPath + "/ShareCount.xml", "<ShareCount><_1 /><_2 /><_3 /></ShareCount>");
         if (keepAccounts) foreach (var a in accounts) wappleWrapper.Accounts[a.Email] = a;
-        CsAppManager app = AppScene.Build();
-        Assert.True(User.RunToMain(app, 300f));
-        return app;
+        return App.Start();
     }
 
-    // Pick the free character, record, keep the effect, keep the scene, then Next.
+    // The free character, a two-second take, no effect, the scene screen, then Next.
     static void ToLogin(CsAppManager app)
     {
-        Tap(app.mainManager.mainGridList.First(c => c.GetComponent<CsDisplayCharacterInfo>().characterNameLabel.text == "Bori"));
-        Assert.True(Host.RunUntil(() => app.GetState() == State.recordSetting, 20f));
-        Host.Run(1f);
-        GameObject record = app.btnManager.transRecordingManager.GetComponent<CsRecordingManager>().recordBtn;
-        Tap(record);
-        Assert.True(Host.RunUntil(() => app.GetState() == State.recording, 10f));
-        Host.Run(2f);
-        Tap(record);
-        Assert.True(Host.RunUntil(() => app.GetState() == State.selectEffect, 10f));
-        Host.Run(2f);
-        Tap(app.btnManager.btnNext);
-        Assert.True(Host.RunUntil(() => app.GetState() == State.selectAnimation, 10f));
-        Host.Run(3f);
+        App.ToSceneScreen(app, 0, 2f);
         Tap(app.btnManager.btnNext);
         Assert.True(Host.RunUntil(() => app.GetState() == State.login, 10f));
     }
@@ -205,12 +183,6 @@ public class AccountTests
             Host.Run(2f);
         }
         Assert.Equal(State.main, app.GetState());
-    }
-
-    static void OpenSettings(CsAppManager app)
-    {
-        Tap(app.mainManager.setting.transform.GetChild(0).gameObject);
-        Assert.True(Host.RunUntil(() => app.GetState() == State.setting, 5f));
     }
 
     static GameObject Child(Transform t, string name) { return t.FindChild(name).gameObject; }

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using com.wapplecloud.libwapple;
 using UnityEngine;
@@ -11,7 +10,7 @@ public class NoticeTests
     public void NoticeBoard_ListsTheNoticesOfTheContentXml()
     {
         CsAppManager app = Boot();
-        OpenSetting(app);
+        App.OpenSettings(app);
         User.Tap(app.settingManager.notice.gameObject);
         Transform table = app.settingManager.sceneSettingNotice.GetComponent<CsNoticeManager>().table;
         Assert.True(Host.RunUntil(() => table.childCount == 2, 5f));
@@ -56,17 +55,13 @@ public class NoticeTests
         Assert.Equal("Your characters are waiting for your voice!", start.Text);
         Assert.StartsWith(start.Id + ",", PlayerPrefs.GetString("start"));
 
-        ToScenes(app);
-        User.Tap(app.btnManager.btnNext);
-        CsShareManager share = app.btnManager.transShareManager.GetComponent<CsShareManager>();
-        Assert.True(Host.RunUntil(() => app.GetState() == CsAppManager.State.share && share.isVideo && !share.dim_P.gameObject.activeSelf, 60f));
-        User.Tap(share.androidBtnGrid.transform.FindChild("gallery").gameObject);
-        Host.Run(1.1f);
+        App.ToSceneScreen(app, 1, 3f);
+        App.TapShare(App.ToShareScreen(app), "gallery");
         Assert.StartsWith(Prime31.EtceteraAndroid.Notifications.Single(n => n.Seconds == 3600).Id + ",", PlayerPrefs.GetString("share"));
 
         User.Tap(app.btnManager.btnPrev);
         Assert.True(Host.RunUntil(() => app.GetState() == CsAppManager.State.selectAnimation, 10f));
-        User.Tap(Locked(app, app.popUpManager.GetPurchase()).transform.FindChild("btn_confirm").gameObject);
+        App.TapButton(Locked(app, app.popUpManager.GetPurchase()), "btn_confirm");
         Assert.True(Host.RunUntil(() => app.popUpManager.GetPurchased().activeSelf, 3f));
         Assert.Equal(new[] { start }, Prime31.EtceteraAndroid.Notifications);
     }
@@ -75,17 +70,15 @@ public class NoticeTests
     public void LogIn_RegistersThePushIdOnTheBackEnd_AndLogOutUnregistersIt()
     {
         CsAppManager app = Boot();
-        ToScenes(app);
+        App.ToSceneScreen(app, 1, 3f);
         CsLoginManager login = ToLogin(app);
-        login.transID.GetComponent<UIInput>().Type(Email);
-        login.transPassword.GetComponent<UIInput>().Type(Password);
         Assert.Empty(wappleWrapper.Devices);
-        User.Tap(login.loginBtnColl.gameObject);
+        App.LogIn(login, Email, Password);
         Assert.True(Host.RunUntil(() => app.IsLogin() && wappleWrapper.Devices.Count == 1, 5f));
         Assert.Equal(Email, wappleWrapper.Devices["YOUR_GCM_SENDER_ID-1"]);
 
         BackToMain(app);
-        OpenSetting(app);
+        App.OpenSettings(app);
         User.Tap(app.settingManager.logoutButton);
         Assert.True(Host.RunUntil(() => !app.IsLogin(), 5f));
         Assert.Empty(wappleWrapper.Devices);
@@ -100,7 +93,7 @@ public class NoticeTests
         Back();
         Assert.True(Host.RunUntil(() => app.GetState() == CsAppManager.State.main, 2f));
 
-        ToScenes(app);
+        App.ToSceneScreen(app, 1, 3f);
         UIInput id = ToLogin(app).transID.GetComponent<UIInput>();
         id.Type(Email);
         Back();
@@ -128,7 +121,7 @@ public class NoticeTests
         Assert.True(bubble.gameObject.activeInHierarchy);
         Assert.Equal("Please check your network connection.", bubble.label.text);
 
-        User.Tap(bubble.transform.Find("btn_confirm").gameObject);
+        App.TapButton(bubble.gameObject, "btn_confirm");
         Host.Run(0.5f);
         Assert.False(bubble.gameObject.activeSelf);
         Assert.True(Application.isQuit);
@@ -149,57 +142,32 @@ public class NoticeTests
 
     const string Email = "kim@example.com", Password = "secret1";
 
-    // Starts the app as App.Start does, past the tutorial, with the device language and a saved log-in if asked.
+    // A device past the tutorial with an account of 20 coins, the device language and a saved log-in if asked.
     static CsAppManager Boot(string lang = null, bool loggedIn = false)
     {
-        App.NewDevice();
+        App.NewDevice(true);
         Environment.SetEnvironmentVariable("APP_LANGUAGE", lang);
-        Directory.CreateDirectory(App.DataPath);
-        File.WriteAllText(App.DataPath + "/TutorialDone.xml", "<TutorialDone />");
-        if (loggedIn)
-            File.WriteAllText(App.DataPath + "/AccountInfo.xml", "<InfoList><LoginInfo><IsLogin>true</IsLogin><Account>" + Email
-                + "</Account><Password>" + Password + "</Password></LoginInfo></InfoList>");
-        Host.Reset();
-        wappleWrapper.Accounts[Email] = new wappleWrapper.Account { Id = "u1", Email = Email, Password = Password, Coins = 20 };
-        CsAppManager app = AppScene.Build();
-        Assert.True(User.RunToMain(app, 300f), string.Join("\n", Host.Log));
+        App.AddAccount(Email, Password, 20);
+        if (loggedIn) App.SavedLogIn(Email, Password);
+        CsAppManager app = App.Start();
         Assert.True(Host.RunUntil(() => app.IsLogin() == loggedIn, 10f));
         return app;
-    }
-
-    // The paid character, a three-second take, no effect, on to the scene screen.
-    static void ToScenes(CsAppManager app)
-    {
-        User.Tap(app.mainManager.mainGridList[1]);
-        GameObject rec = app.btnManager.transRecordingManager.GetComponent<CsRecordingManager>().recordBtn;
-        Assert.True(Host.RunUntil(() => app.GetState() == CsAppManager.State.recordSetting && rec.GetComponent<BoxCollider>().enabled, 30f));
-        User.Tap(rec);
-        Assert.True(Host.RunUntil(() => app.GetState() == CsAppManager.State.recording, 10f));
-        Host.Run(3f);
-        User.Tap(rec);
-        Assert.True(Host.RunUntil(() => app.GetState() == CsAppManager.State.selectEffect, 10f));
-        Host.Run(2f);
-        User.Tap(app.btnManager.btnNext);
-        Assert.True(Host.RunUntil(() => app.GetState() == CsAppManager.State.selectAnimation && !app.animationSelect.isPress, 20f));
-        Host.Run(1f);
     }
 
     // Picks the locked last scene and taps Next; the given popup shows.
     static GameObject Locked(CsAppManager app, GameObject popup)
     {
-        User.Tap(app.animationSelect.animationGrid.GetChild(10).gameObject);
-        Host.Run(1f);
+        App.PickScene(app, 10);
         User.Tap(app.btnManager.btnNext);
-        Assert.True(Host.RunUntil(() => popup.activeSelf && !popup.animation.isPlaying, 3f));
+        Assert.True(Host.RunUntil(() => App.Shows(popup), 3f));
         return popup;
     }
 
     // Logged out, a locked scene asks to log in; its confirm opens the login screen.
     static CsLoginManager ToLogin(CsAppManager app)
     {
-        User.Tap(Locked(app, app.popUpManager.GetLoging()).transform.FindChild("btn_confirm").gameObject);
-        Assert.True(Host.RunUntil(() => app.GetState() == CsAppManager.State.login, 5f));
-        return app.logingManager;
+        Locked(app, app.popUpManager.GetLoging());
+        return App.ConfirmLoginPopup(app);
     }
 
     // The back key, pressed screen by screen until the main screen shows.
@@ -211,12 +179,6 @@ public class NoticeTests
             Host.Run(1f);
         }
         Assert.Equal(CsAppManager.State.main, app.GetState());
-    }
-
-    static void OpenSetting(CsAppManager app)
-    {
-        User.Tap(app.mainManager.setting.transform.GetChild(0).gameObject);
-        Assert.True(Host.RunUntil(() => app.GetState() == CsAppManager.State.setting, 2f));
     }
 
     static void Back()

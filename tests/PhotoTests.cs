@@ -107,26 +107,10 @@ public class PhotoTests
     // A returning user (tutorial done) picks the first character, records, picks an effect and goes Next.
     static CsAppManager SceneScreen(string photo)
     {
-        App.NewDevice();
-        Directory.CreateDirectory(App.DataPath);
-        File.WriteAllText(App.DataPath + "/TutorialDone.xml", "<TutorialDone />");
+        App.NewDevice(true);
         Environment.SetEnvironmentVariable("ALBUM_PHOTO", photo);
         CsAppManager app = App.Start();
-        CsRecordingManager rec = app.btnManager.transRecordingManager.GetComponent<CsRecordingManager>();
-        User.Tap(app.mainManager.mainGridList[0]);
-        Host.RunUntil(() => app.GetState() == CsAppManager.State.recordSetting, 10f);
-        Host.Run(2f);
-        User.Tap(rec.recordBtn);
-        Host.RunUntil(() => app.GetState() == CsAppManager.State.recording, 10f);
-        Host.Run(2f);
-        User.Tap(rec.recordBtn);
-        Host.RunUntil(() => app.GetState() == CsAppManager.State.selectEffect, 10f);
-        Host.Run(1f);
-        User.Tap(app.uiVoiceEffect.GetComponent<CsVoiceEffect>().effectGrid.FindChild("robot").gameObject);
-        Host.Run(3f);
-        User.Tap(app.btnManager.btnNext);
-        Assert.True(Host.RunUntil(() => app.GetState() == CsAppManager.State.selectAnimation, 10f));
-        Host.Run(3f);
+        App.ToSceneScreen(app, 0, 2f, "robot");
         return app;
     }
 

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
-using com.wapplecloud.libwapple;
 using TS = CsTutorialManager.TutorialState;
 
 public class TutorialTests
@@ -32,23 +31,18 @@ public class TutorialTests
     {
         App.NewDevice();
         CsAppManager app = App.Start();
-        wappleWrapper.Accounts["tu@example.com"] = new wappleWrapper.Account { Id = "u9", Email = "tu@example.com", Password = "pw9" };
+        App.AddAccount("tu@example.com", "pw9", 0);
         CsTutorialCharacterControl cc = ToStory(app, 1);
         User.Tap(app.animationSelect.animationGrid.GetChild(2).gameObject);     // a scene sold to members
         Until(() => Step(app, TS.characterControll_6) && !cc.isLock, 5f);
         User.Tap(app.btnManager.btnNext);
-        GameObject popup = app.popUpManager.GetLoging();
-        Until(() => popup.activeSelf && !popup.animation.isPlaying, 3f);
-        User.Tap(popup.transform.FindChild("btn_confirm").gameObject);
-        Until(() => app.GetState() == CsAppManager.State.login, 5f);
+        Until(() => App.Shows(app.popUpManager.GetLoging()), 3f);
+        CsLoginManager login = App.ConfirmLoginPopup(app);
         Host.Run(2f);
         Assert.NotNull(app.tutorialManager);
         Assert.False(File.Exists(App.DataPath + "/TutorialDone.xml"));
 
-        CsLoginManager login = app.logingManager;
-        login.transID.GetComponent<UIInput>().Type("tu@example.com");
-        login.transPassword.GetComponent<UIInput>().Type("pw9");
-        User.Tap(login.loginBtnColl.gameObject);
+        App.LogIn(login, "tu@example.com", "pw9");
         Until(() => app.tutorialManager == null, 3f);
         Assert.True(app.IsLogin());
         Assert.True(File.Exists(App.DataPath + "/TutorialDone.xml"));

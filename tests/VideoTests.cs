@@ -18,7 +18,7 @@ public class VideoTests
         Record(0, 2f);
         Assert.Equal("00:02", Rec.timeLabel.text);
         Assert.True(Host.RunUntil(() => State == CsAppManager.State.selectEffect, 5f));
-        ToScenes();
+        App.NextToSceneScreen(app);
 
         short[] take = ReadWav(App.DataPath + "/talk.wav");
         Assert.InRange(take.Length, Rate * 2, Rate * 2 + Rate / 10);
@@ -47,7 +47,7 @@ public class VideoTests
         Start();
         Record(0, 2f);
         Assert.True(Host.RunUntil(() => State == CsAppManager.State.selectEffect, 5f));
-        ToScenes();
+        App.NextToSceneScreen(app);
         CsContiManager conti = app.GetContiManager();
         User.Tap(app.animationSelect.animationGrid.Find("anim_1").gameObject);
 
@@ -105,7 +105,7 @@ public class VideoTests
     // A device that has done the tutorial, with a microphone that alternates half seconds loud and quiet.
     static short[] Start()
     {
-        App.NewDevice();
+        App.NewDevice(true);
         short[] s = new short[Rate * 40];
         for (int i = 0; i < s.Length; i++) s[i] = (short)(i / (Rate / 2) % 2 == 0 ? 26000 * Math.Sin(i * 0.3) : 300);
         string wav = Path.Combine(Path.GetTempPath(), "mic" + Guid.NewGuid().ToString("N") + ".wav");
@@ -118,8 +118,6 @@ public class VideoTests
             foreach (short v in s) w.Write(v);
         }
         Environment.SetEnvironmentVariable("MIC_WAV", wav);
-        Directory.CreateDirectory(App.DataPath);
-        File.WriteAllText(App.DataPath + "/TutorialDone.xml", "<TutorialDone />");
         app = App.Start();
         return s;
     }
@@ -136,14 +134,6 @@ public class VideoTests
         if (seconds <= 0f) return;
         Host.Run(seconds);
         User.Tap(Rec.recordBtn);
-    }
-
-    static void ToScenes()
-    {
-        Host.Run(2f);
-        User.Tap(app.btnManager.btnNext);
-        Assert.True(Host.RunUntil(() => State == CsAppManager.State.selectAnimation && !app.animationSelect.isPress, 10f));
-        Host.Run(1f);
     }
 
     static short[] ReadWav(string path)
