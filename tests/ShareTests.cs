@@ -20,8 +20,9 @@ public class ShareTests
 
         App.TapShare(share, "gallery");
 
-        string[] videos = Directory.GetFiles(Root + "/DCIM/ZiZiVoice", "*.mp4");
+        string[] videos = Directory.GetFiles(Root + "/DCIM", "*.mp4", SearchOption.AllDirectories);
         Assert.Single(videos);
+        Assert.Equal(Root + "/DCIM", Path.GetDirectoryName(Path.GetDirectoryName(videos[0])));
         Assert.Equal(videos[0], AndroidPlugin.Scans.Single());
     }
 
