@@ -83,6 +83,15 @@ public static class App
         return scene;
     }
 
+    // Scene n picked and Next tapped; the given popup shows.
+    public static GameObject NextOnScene(CsAppManager app, int n, GameObject popup)
+    {
+        PickScene(app, n);
+        User.Tap(app.btnManager.btnNext);
+        Assert.True(Host.RunUntil(() => Shows(popup), 3f));
+        return popup;
+    }
+
     // From the scene screen: Next to the share screen, and when asked until the video is recorded.
     public static CsShareManager ToShareScreen(CsAppManager app, bool recorded = true)
     {

@@ -61,7 +61,7 @@ public class NoticeTests
 
         User.Tap(app.btnManager.btnPrev);
         Assert.True(Host.RunUntil(() => app.GetState() == CsAppManager.State.selectAnimation, 10f));
-        App.TapButton(Locked(app, app.popUpManager.GetPurchase()), "btn_confirm");
+        App.TapButton(App.NextOnScene(app, 10, app.popUpManager.GetPurchase()), "btn_confirm");
         Assert.True(Host.RunUntil(() => app.popUpManager.GetPurchased().activeSelf, 3f));
         Assert.Equal(new[] { start }, Prime31.EtceteraAndroid.Notifications);
     }
@@ -154,19 +154,10 @@ public class NoticeTests
         return app;
     }
 
-    // Picks the locked last scene and taps Next; the given popup shows.
-    static GameObject Locked(CsAppManager app, GameObject popup)
-    {
-        App.PickScene(app, 10);
-        User.Tap(app.btnManager.btnNext);
-        Assert.True(Host.RunUntil(() => App.Shows(popup), 3f));
-        return popup;
-    }
-
     // Logged out, a locked scene asks to log in; its confirm opens the login screen.
     static CsLoginManager ToLogin(CsAppManager app)
     {
-        Locked(app, app.popUpManager.GetLoging());
+        App.NextOnScene(app, 10, app.popUpManager.GetLoging());
         return App.ConfirmLoginPopup(app);
     }
 

@@ -32,9 +32,7 @@ public class PurchaseTests
     {
         CsAppManager app = Start(0, true);
         App.ToSceneScreen(app, 1, 3f);
-        App.PickScene(app, 2);
-        User.Tap(app.btnManager.btnNext);
-        Assert.True(Host.RunUntil(() => App.Shows(app.popUpManager.GetNotEnoughCoin()), 2f));
+        App.NextOnScene(app, 2, app.popUpManager.GetNotEnoughCoin());
         Assert.False(app.popUpManager.GetPurchase().activeSelf);
 
         App.TapButton(app.popUpManager.GetNotEnoughCoin(), "btn_confirm");
@@ -74,10 +72,7 @@ public class PurchaseTests
     {
         CsAppManager app = Start(0, false);
         App.ToSceneScreen(app, 1, 3f);
-        App.PickScene(app, 2);
-        User.Tap(app.btnManager.btnNext);
-        GameObject login = app.popUpManager.GetLoging();
-        Assert.True(Host.RunUntil(() => App.Shows(login), 2f));
+        App.NextOnScene(app, 2, app.popUpManager.GetLoging());
 
         App.ConfirmLoginPopup(app);
     }

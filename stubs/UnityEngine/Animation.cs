@@ -100,7 +100,6 @@ namespace UnityEngine
 
         public AnimationState this[string name] { get { AnimationState s; return Map.TryGetValue(name, out s) ? s : null; } }
         public AnimationClip GetClip(string name) { AnimationState s = this[name]; return s == null ? null : s.clip; }
-        public int GetClipCount() { return Map.Count; }
 
         public bool isPlaying { get { foreach (AnimationState s in Map.Values) if (s.enabled) return true; return false; } }
         public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.enabled; }
@@ -154,7 +153,6 @@ namespace UnityEngine
         public float length { get; internal set; }
         public float normalizedTime { get; internal set; }
         public bool loop { get; internal set; }
-        public bool IsName(string name) { return this.name == name; }
     }
 
     public class Animator : Behaviour

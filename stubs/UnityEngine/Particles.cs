@@ -54,10 +54,7 @@ namespace UnityEngine
 
     public class ParticleEmitter : Component
     {
-        public bool emit = true;
-        public float minSize = 0.1f;
         public float maxSize = 0.1f;
-        public int particleCount { get; private set; }
-        public void Emit() { particleCount++; }
+        public void Emit() { }
     }
 }

@@ -65,7 +65,6 @@ namespace UnityEngine
         }
 
         public Texture2D texture { get { Texture2D t = new Texture2D(2, 2); t.LoadImage(bytes); return t; } }
-        public AudioClip audioClip { get { return GetAudioClip(true); } }
         public AudioClip GetAudioClip(bool threeD) { return GetAudioClip(threeD, false); }
         public AudioClip GetAudioClip(bool threeD, bool stream) { return AudioClip.FromWav(bytes, Path.GetFileNameWithoutExtension(url)); }
         public AssetBundle assetBundle { get { Load(); return bundle; } }

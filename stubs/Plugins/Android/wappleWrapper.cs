@@ -1,10 +1,9 @@
-// Stands in for the Android back-end client com.wapplecloud.libwapple.wappleWrapper: accounts, coins, goods, files, notices, share logs and push ids in memory.
+// Stands in for the Android back-end client com.wapplecloud.libwapple.wappleWrapper: accounts, coins, goods, files, share logs and push ids in memory.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
-using System.Xml;
 using UnityEngine;
 
 namespace com.wapplecloud.libwapple
@@ -14,7 +13,7 @@ namespace com.wapplecloud.libwapple
         public class Account
         {
             public string Id, Email, Password, Nick = "";
-            public int Year, Month, Day, Coins, Points;
+            public int Year, Month, Day, Coins;
             public bool IsMale = true;
             public readonly HashSet<string> Purchased = new HashSet<string>();
         }
@@ -37,20 +36,17 @@ namespace com.wapplecloud.libwapple
         public static Account User { get; private set; }
         // Set by a test: the device is offline, every answer is a network error.
         public static bool Offline;
-        public static string Locale { get; private set; }
-        public static string Url { get; private set; }
 
         static readonly wappleWrapper me = new wappleWrapper();
         static Dictionary<string, string> files;
         static List<Good> goods;
-        static List<string[]> notices;
 
         static wappleWrapper()
         {
             Host.Resetting += () =>
             {
                 Accounts.Clear(); ShareLogs.Clear(); PasswordResets.Clear(); Devices.Clear();
-                User = null; Locale = Url = null; Offline = false;
+                User = null; Offline = false;
             };
         }
 
@@ -92,15 +88,7 @@ namespace com.wapplecloud.libwapple
                     foreach (JsonProperty p in prices.EnumerateObject())
                         g.Add(new Good { Id = key + p.Name, Name = name + p.Name, Price = p.Value.GetInt32() });
             }
-            // The notices are the title/content pairs of the notice XML, in English.
-            XmlDocument x = new XmlDocument();
-            x.XmlResolver = null;
-            x.Load(Path.Combine(dir, "MiNotice.xml"));
-            var n = new List<string[]>();
-            XmlNodeList items = x.DocumentElement.ChildNodes;
-            for (int i = 0; i + 1 < items.Count; i += 2)
-                n.Add(new[] { "n" + (n.Count + 1), items[i]["English"].InnerText, items[i + 1]["English"].InnerText, items[i]["Date"].InnerText });
-            goods = g; notices = n; files = f;
+            goods = g; files = f;
         }
 
         static void Send(string method, string arg)
@@ -128,12 +116,10 @@ namespace com.wapplecloud.libwapple
         static object UserData(Account a)
         {
             return new { id = a.Id, __auth = new { email = a.Email },
-                d = new { nick = a.Nick, year = a.Year, month = a.Month, day = a.Day, gender = a.IsMale ? "male" : "female", coins = a.Coins, points = a.Points } };
+                d = new { nick = a.Nick, year = a.Year, month = a.Month, day = a.Day, gender = a.IsMale ? "male" : "female", coins = a.Coins } };
         }
 
         static object CoinData(Account a) { return new { id = a.Id, d = new { coins = a.Coins } }; }
-
-        static object PointData(Account a) { return new { id = a.Id, d = new { points = a.Points } }; }
 
         static object GoodData(Good g)
         {
@@ -148,19 +134,15 @@ namespace com.wapplecloud.libwapple
                 d = new { pkg = url, name, categ = Path.GetExtension(url).TrimStart('.'), ver = "1" } };
         }
 
-        static object NoticeData(string[] n) { return new { id = n[0], d = new { title = n[1], content = n[2], date = n[3] } }; }
-
         static IEnumerable<T> Page<T>(IEnumerable<T> all, int skip, int limit)
         {
             return all.Skip(skip).Take(limit > 0 ? limit : int.MaxValue);
         }
 
         // Set-up
-        public void create(object context, string url) { Url = url; }
+        public void create(object context, string url) { }
 
-        public void setLocale(string locale) { Locale = locale; }
-
-        public void destroy() { User = null; }
+        public void setLocale(string locale) { }
 
         // User
         public void createUser(string email, string password)
@@ -197,19 +179,6 @@ namespace com.wapplecloud.libwapple
             Answer("modifyUserMeCoin", CoinData(User));
         }
 
-        public void getUserMePoint()
-        {
-            if (LoggedIn("getUserMePoint")) Answer("getUserMePoint", PointData(User));
-        }
-
-        public void modifyUserMePoint(int delta)
-        {
-            if (!LoggedIn("modifyUserMePoint")) return;
-            if (User.Points + delta < 0) { Fail("modifyUserMePoint", InvalidInputValue, "not enough points"); return; }
-            User.Points += delta;
-            Answer("modifyUserMePoint", PointData(User));
-        }
-
         public void findPassword(string email)
         {
             PasswordResets.Add(email);
@@ -242,14 +211,6 @@ namespace com.wapplecloud.libwapple
             else Answer("getFileInfoWithName", FileData(name));
         }
 
-        public void getFileInfoWithID(string fileID)
-        {
-            Load();
-            string name = files.Keys.FirstOrDefault(k => "f-" + k == fileID);
-            if (name == null) Fail("getFileInfoWithID", DataNotFound, "no such file");
-            else Answer("getFileInfoWithID", FileData(name));
-        }
-
         public void logMessageSend(string via, string fileID)
         {
             ShareLog log = new ShareLog { Id = "log" + (ShareLogs.Count + 1), Via = via, FileId = fileID, Email = User == null ? null : User.Email };
@@ -262,14 +223,6 @@ namespace com.wapplecloud.libwapple
         {
             Load();
             Answer("listGoods", Page(goods, skip, limit).Select(GoodData).ToArray());
-        }
-
-        public void getGoodInfoWithID(string goodID)
-        {
-            Load();
-            Good g = goods.FirstOrDefault(x => x.Id == goodID);
-            if (g == null) Fail("getGoodInfoWithID", DataNotFound, "no such good");
-            else Answer("getGoodInfoWithID", GoodData(g));
         }
 
         public void buyGoodWithID(string goodID)
@@ -288,21 +241,6 @@ namespace com.wapplecloud.libwapple
         public void usePromotionCode(string promoCode)
         {
             if (LoggedIn("usePromotionCode")) Fail("usePromotionCode", DataNotFound, "no such promotion code");
-        }
-
-        // Notice
-        public void listNotices(string order, int skip, int limit, string sortBy, string op)
-        {
-            Load();
-            Answer("listNotices", Page(notices, skip, limit).Select(NoticeData).ToArray());
-        }
-
-        public void getNoticeWithID(string noticeID)
-        {
-            Load();
-            string[] n = notices.FirstOrDefault(x => x[0] == noticeID);
-            if (n == null) Fail("getNoticeWithID", DataNotFound, "no such notice");
-            else Answer("getNoticeWithID", NoticeData(n));
         }
 
         // Push
