@@ -130,8 +130,10 @@ public class CsAndroidBackBtn : MonoBehaviour {
 				loginManager.loginError.CloseError();
 			}else{
 
-				// The form is reset before stepping back so it reopens empty.
+				// The form is reset before stepping back so it reopens empty, and the login detour is
+				// forgotten as the cancel button forgets it.
 				loginManager.LoginReSet();
+				appManager.popUpManager.SetIsGoToLogin(false);
 				btnManager.Prev();
 			}
 

@@ -85,7 +85,7 @@ public class NoticeTests
     }
 
     [Fact]
-    public void BackKey_ClosesTheEmperorPanel_LeavesTheLoginScreen_AndTwiceOnMainQuits()
+    public void BackKey_ClosesTheEmperorPanel_LeavesTheLoginScreenWithoutItsDetour_AndTwiceOnMainQuits()
     {
         CsAppManager app = Boot();
         User.Tap(app.mainManager.EmperorBtn);
@@ -99,6 +99,8 @@ public class NoticeTests
         Back();
         Assert.True(Host.RunUntil(() => app.GetState() == CsAppManager.State.selectAnimation, 5f));
         Assert.Equal("", id.value);
+        App.PickScene(app, 0);
+        App.ToShareScreen(app, false);
         BackToMain(app);
 
         Back();

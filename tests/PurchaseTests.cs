@@ -8,9 +8,9 @@ public class PurchaseTests
     const string Mail = "coins@example.com", Password = "pw1234";
 
     [Fact]
-    public void LockedScene_BoughtWithEnoughCoins_UnlocksAndTakesItsPrice()
+    public void LockedScene_BoughtWithOneCoin_UnlocksIt_ThenTheNextShowsNotEnoughCoinsAndTheStore()
     {
-        CsAppManager app = Start(5, true);
+        CsAppManager app = Start(1, true);
         App.ToSceneScreen(app, 1, 3f);
         Transform scene = App.PickScene(app, 10);
         Assert.True(scene.FindChild("donotAccess").gameObject.activeSelf);
@@ -19,25 +19,20 @@ public class PurchaseTests
         Assert.True(Host.RunUntil(() => App.Shows(app.popUpManager.GetPurchase()), 2f));
 
         App.TapButton(app.popUpManager.GetPurchase(), "btn_confirm");
-        Assert.True(Host.RunUntil(() => App.Shows(app.popUpManager.GetPurchased()), 3f));
-        int price = wappleWrapper.Goods.Single(g => g.Name == "Mongi10").Price;
-        Assert.Equal(5 - price, wappleWrapper.Accounts[Mail].Coins);
-        Assert.Equal((5 - price).ToString(), app.popUpManager.PDuserCoin.text);
-        Assert.Equal((5 - price).ToString(), app.settingManager.userCoins.text);
+        GameObject purchased = app.popUpManager.GetPurchased();
+        Assert.True(Host.RunUntil(() => App.Shows(purchased), 3f));
+        Assert.Equal(0, wappleWrapper.Accounts[Mail].Coins);
+        Assert.Equal("0", app.popUpManager.PDuserCoin.text);
+        Assert.Equal("0", app.settingManager.userCoins.text);
         Assert.False(scene.FindChild("donotAccess").gameObject.activeSelf);
-    }
+        App.TapButton(purchased, "btn_confirm");
+        Assert.True(Host.RunUntil(() => !purchased.activeSelf, 2f));
 
-    [Fact]
-    public void LockedScene_WithNoCoins_ShowsNotEnoughCoinsThenTheStore()
-    {
-        CsAppManager app = Start(0, true);
-        App.ToSceneScreen(app, 1, 3f);
         App.NextOnScene(app, 2, app.popUpManager.GetNotEnoughCoin());
         Assert.False(app.popUpManager.GetPurchase().activeSelf);
-
         App.TapButton(app.popUpManager.GetNotEnoughCoin(), "btn_confirm");
         Assert.True(Host.RunUntil(() => App.Shows(app.popUpManager.GetStore()), 2f));
-        Assert.Empty(wappleWrapper.Accounts[Mail].Purchased);
+        Assert.Single(wappleWrapper.Accounts[Mail].Purchased);
     }
 
     [Fact]
