@@ -54,14 +54,18 @@ public static class App
         Assert.True(Host.RunUntil(() => app.GetState() == State.recording, 30f), "recording");
         Host.Run(seconds);
         User.Tap(rec.recordBtn);
+        PickEffect(app, effect);
+        NextToSceneScreen(app);
+    }
+
+    // Waits for the effect screen, then picks the effect if one is named.
+    public static void PickEffect(CsAppManager app, string effect)
+    {
         CsVoiceEffect fx = app.uiVoiceEffect.GetComponent<CsVoiceEffect>();
         Assert.True(Host.RunUntil(() => app.GetState() == State.selectEffect && !fx.isSmoke, 30f), "effect screen");
-        if (effect != null)
-        {
-            User.Tap(fx.effectGrid.FindChild(effect).gameObject);
-            Assert.True(Host.RunUntil(() => !fx.isSmoke && !fx.isVoice, 30f), "effect picked");
-        }
-        NextToSceneScreen(app);
+        if (effect == null) return;
+        User.Tap(fx.effectGrid.FindChild(effect).gameObject);
+        Assert.True(Host.RunUntil(() => !fx.isSmoke && !fx.isVoice, 30f), "effect picked");
     }
 
     // From the effect screen: Next, until the scene screen is ready.

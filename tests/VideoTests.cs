@@ -12,15 +12,18 @@ public class VideoTests
     static CsAppManager.State State { get { return app.GetState(); } }
 
     [Fact]
-    public void RecordTwoSeconds_TalkWavHoldsTheMicrophoneSamples()
+    public void RecordTwoSeconds_TalkWavHoldsTheTakeWithTheEffect_NoneKeepsTheMicrophoneSamples()
     {
         short[] mic = Start();
         Record(0, 2f);
         Assert.Equal("00:02", Rec.timeLabel.text);
-        Assert.True(Host.RunUntil(() => State == CsAppManager.State.selectEffect, 5f));
-        App.NextToSceneScreen(app);
+        short[] robot = MixDown("robot"), helium = MixDown("helium"), take = MixDown("none");
 
-        short[] take = ReadWav(App.DataPath + "/talk.wav");
+        Assert.Equal(take.Length, robot.Length);
+        Assert.Equal(take.Length, helium.Length);
+        Assert.NotEqual(robot, helium);
+        Assert.NotEqual(take, robot);
+        Assert.NotEqual(take, helium);
         Assert.InRange(take.Length, Rate * 2, Rate * 2 + Rate / 10);
         for (int i = 0; i < take.Length; i++) Assert.InRange(take[i] - mic[i], -2, 2);
         Assert.Equal(take.Length, app.audio.clip.samples);
@@ -134,6 +137,15 @@ public class VideoTests
         if (seconds <= 0f) return;
         Host.Run(seconds);
         User.Tap(Rec.recordBtn);
+    }
+
+    // Back from the scene screen if there, the effect, Next to the scene screen, and the talk.wav written.
+    static short[] MixDown(string effect)
+    {
+        if (State == CsAppManager.State.selectAnimation) User.Tap(app.btnManager.btnPrev);
+        App.PickEffect(app, effect);
+        App.NextToSceneScreen(app);
+        return ReadWav(App.DataPath + "/talk.wav");
     }
 
     static short[] ReadWav(string path)

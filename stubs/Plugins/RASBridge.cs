@@ -1,6 +1,10 @@
-// Stands in for RASBridge, the native audio engine: records the microphone (the WAV named by MIC_WAV), plays the take back.
+// Stands in for RASBridge, the native audio engine: records the microphone (the WAV named by MIC_WAV), applies the voice
+// effect to the take (NWaves' pitch shift, echo and robot effects), plays it back and mixes it down to WAV.
 using System;
 using System.IO;
+using NWaves.Effects;
+using NWaves.Filters.Base;
+using NWaves.Signals;
 using UnityEngine;
 
 public class RASBridge
@@ -9,10 +13,10 @@ public class RASBridge
 
 	const int WindowMs = 50;
 
-	// The effect last set; remembered, not applied to the samples.
+	// The effect last set; the voice is the take with it applied.
 	public static kVoiceEffect Effect { get; private set; }
 
-	static float[] mic, take;
+	static float[] mic, take, voice;
 	static int micRate, takeRate = 44100, musicMs, pos;
 	static bool recording, playing;
 	static float startTime, volume = 1f;
@@ -24,7 +28,7 @@ public class RASBridge
 	{
 		Effect = kVoiceEffect.NONE;
 		volume = 1f;
-		mic = take = null;
+		mic = take = voice = null;
 		takeRate = 44100;
 		musicMs = pos = startPos = 0;
 		recording = playing = false;
@@ -41,7 +45,7 @@ public class RASBridge
 	public void setEchoVol(float v) {}
 	public void setVolume(float v) { volume = v; }
 	public float getVolume() { return volume; }
-	public void setVoiceEffect(kVoiceEffect e) { Effect = e; }
+	public void setVoiceEffect(kVoiceEffect e) { Effect = e; ApplyEffect(); }
 
 	public void loadEmptyMusic(int seconds) { musicMs = seconds * 1000; }
 	public void loadMusic(string path)
@@ -57,14 +61,15 @@ public class RASBridge
 		if (s == null) return false;
 		take = s;
 		takeRate = rate;
+		ApplyEffect();
 		pos = 0;
 		return true;
 	}
 
 	public bool mixdown2WAV(string path)
 	{
-		if (take == null) return false;
-		Wav.Write(path, take, takeRate);
+		if (voice == null) return false;
+		Wav.Write(path, voice, takeRate);
 		return true;
 	}
 
@@ -104,7 +109,26 @@ public class RASBridge
 		take = new float[n];
 		if (mic != null) Array.Copy(mic, take, Math.Min(n, mic.Length));
 		takeRate = micRate;
+		ApplyEffect();
 		recording = false;
+	}
+
+	// The voice: the take with the effect applied by NWaves at the take's rate and length; NONE keeps the take.
+	static void ApplyEffect()
+	{
+		IFilter fx;
+		switch (Effect)
+		{
+			case kVoiceEffect.MOSQUITLO: fx = new PitchShiftEffect(2.0); break;
+			case kVoiceEffect.HELIUM: fx = new PitchShiftEffect(1.5); break;
+			case kVoiceEffect.BEAR: fx = new PitchShiftEffect(0.75); break;
+			case kVoiceEffect.DEVIL: fx = new PitchShiftEffect(0.5); break;
+			case kVoiceEffect.ECHO: fx = new EchoEffect(takeRate, 0.2f, 0.4f); break;
+			case kVoiceEffect.CAVE: fx = new EchoEffect(takeRate, 0.5f, 0.7f); break;
+			case kVoiceEffect.ROBOT: fx = new RobotEffect(takeRate / 100, 1024); break;
+			default: voice = take; return;
+		}
+		voice = take == null ? null : fx.ApplyTo(new DiscreteSignal(takeRate, take)).Samples;
 	}
 
 	public bool isRecording() { Tick(); return recording; }
@@ -128,7 +152,7 @@ public class RASBridge
 		return recording ? Peak(mic, micRate, pos) : 0f;
 	}
 
-	public float getRecordedLevel(int ms) { return Peak(take, takeRate, ms); }
+	public float getRecordedLevel(int ms) { return Peak(voice, takeRate, ms); }
 
 	static int TakeMs { get { return take == null ? 0 : (int)(take.LongLength * 1000 / takeRate); } }
 
