@@ -38,7 +38,10 @@ public static partial class AppScene
         CsCharacterManager characters = mainGo.Add<CsCharacterManager>();
         CsConnectMainAssetBundle connector = mainGo.Add<CsConnectMainAssetBundle>();
         mainGo.Add<UIPanel>();
-        Anim(main, 0.5f, "sceneMainUp", "sceneMainDown");
+        // The shelf moves off the top of the screen and back onto it.
+        Animation mainAnim = Anim(main, 0.5f, "sceneMainUp", "sceneMainDown");
+        mainAnim.GetClip("sceneMainUp").SetCurve("", typeof(Transform), "localPosition.y", AnimationCurve.Linear(0f, 0f, 0.5f, ScreenHeight));
+        mainAnim.GetClip("sceneMainDown").SetCurve("", typeof(Transform), "localPosition.y", AnimationCurve.Linear(0f, ScreenHeight, 0.5f, 0f));
         AudioSource mainBgm = mainGo.Add<AudioSource>();
         mainBgm.clip = Sound("main_bgm", 4f);
         mainBgm.loop = true;

@@ -6,6 +6,7 @@ using UnityEngine;
 public static partial class AppScene
 {
     public const int UILayer = 5, CharLayer = 8, IntroLayer = 9;
+    const float ScreenHeight = 1920f;   // in the layout units (pixels) the UI's objects are placed in
     static readonly string[] Slide = { "move_in_RtoL", "move_out_RtoL", "move_in_LtoR", "move_out_LtoR" };
     static readonly string[] Bubble = { "BubbleOpen", "BubbleClose" };
 

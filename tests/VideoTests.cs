@@ -102,6 +102,29 @@ public class VideoTests
         Assert.True(app.mainManager.gameObject.activeSelf);
     }
 
+    [Fact]
+    public void ChangeCharacter_CancelledWithTheBackHandle_ThenAgain_ShowsTheOtherCharacter_TwiceInARow()
+    {
+        Start();
+        Record(0, 2f);
+        Assert.True(Host.RunUntil(() => State == CsAppManager.State.selectEffect, 5f));
+        App.NextToSceneScreen(app);
+        CsMain main = app.mainManager;
+        for (int other = 1; other >= 0; other--)   // to the other character and back
+        {
+            User.Tap(main.nameBox.gameObject);
+            Assert.True(Host.RunUntil(() => State == CsAppManager.State.changeCharacter, 5f), "shelf down");
+            User.Tap(main.btnBack);
+            Assert.True(Host.RunUntil(() => State == CsAppManager.State.selectAnimation, 5f), "cancelled");
+            User.Tap(main.nameBox.gameObject);
+            Assert.True(Host.RunUntil(() => State == CsAppManager.State.changeCharacter, 5f), "shelf down again");
+            User.Tap(main.mainGridList[other]);
+            Assert.True(Host.RunUntil(() => State == CsAppManager.State.selectAnimation, 10f), "picked");
+            Assert.Equal(other, app.GetCurrentCharacter());
+            Assert.Equal(main.GetCharacterManager().GetList(other).GetName() + "(Clone)", main.GetdummyCharacter().name);
+        }
+    }
+
     // A device that has done the tutorial, with a microphone that alternates half seconds loud and quiet.
     static short[] Start()
     {

@@ -1,4 +1,5 @@
-// Stands in for Unity's legacy Animation and Mecanim Animator: clips are named placeholders with a length and events.
+// Stands in for Unity's legacy Animation and Mecanim Animator: clips are named placeholders with a length, events and
+// curves of a transform's local y.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -17,9 +18,23 @@ namespace UnityEngine
         public Object objectReferenceParameter;
     }
 
+    public class AnimationCurve
+    {
+        float t0, v0, t1, v1;
+
+        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
+        {
+            return new AnimationCurve { t0 = timeStart, v0 = valueStart, t1 = timeEnd, v1 = valueEnd };
+        }
+
+        /// The value at time; before the first key and after the last it holds, as Unity's default wrap does.
+        public float Evaluate(float time) { return Mathf.Lerp(v0, v1, (time - t0) / (t1 - t0)); }
+    }
+
     public class AnimationClip : Object
     {
         readonly List<AnimationEvent> list = new List<AnimationEvent>();
+        readonly List<(string path, AnimationCurve curve)> curves = new List<(string, AnimationCurve)>();
 
         public AnimationClip() { }
         public AnimationClip(string name, float length) { this.name = name; this.length = length; }
@@ -28,6 +43,24 @@ namespace UnityEngine
         public WrapMode wrapMode;
         public AnimationEvent[] events { get { return list.ToArray(); } }
         public void AddEvent(AnimationEvent e) { list.Add(e); }
+
+        public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve)
+        {
+            if (type != typeof(Transform) || propertyName != "localPosition.y") throw new NotSupportedException(propertyName);
+            curves.Add((relativePath, curve));
+        }
+
+        /// Sets the curves' values at time on go's transform, or on the child a curve's path names.
+        internal void Sample(GameObject go, float time)
+        {
+            foreach (var c in curves)
+            {
+                Transform t = c.path == "" ? go.transform : go.transform.Find(c.path);
+                if (t == null) continue;
+                Vector3 p = t.localPosition;
+                t.localPosition = new Vector3(p.x, c.curve.Evaluate(time), p.z);
+            }
+        }
 
         /// Sends the events whose time lies in [from, to) (or [from, to] when end is set) to go, as Unity does.
         internal void Fire(GameObject go, float from, float to, bool end)
@@ -132,6 +165,7 @@ namespace UnityEngine
                 float len = s.length, from = s.time, to = from + Time.deltaTime * s.speed;
                 WrapMode mode = s.wrapMode != WrapMode.Default ? s.wrapMode : wrapMode != WrapMode.Default ? wrapMode : s.clip.wrapMode;
                 s.time = to;
+                s.clip.Sample(gameObject, Math.Min(to, len));
                 if (from < len || len <= 0f) s.clip.Fire(gameObject, from, Math.Min(to, len), to >= len);
                 if (to < len || !s.enabled || s.time != to) continue;
                 if ((mode == WrapMode.Loop || mode == WrapMode.PingPong) && len > 0f) { s.time = to % len; s.clip.Fire(gameObject, 0f, s.time, false); }
