@@ -1,19 +1,28 @@
 using UnityEngine;
 
 /// <summary>
-/// "dummyCam" of a scene character, beside "cameraTarget": while the box drags the character it
-/// stands where the target stood, so bg and pt hung under it follow, and it hands out the camera
-/// that films the scene.
+/// "dummyCam" of a scene character, beside "cameraTarget": it follows the target, so the camera
+/// that films the scene and bg and pt hung under it during a drag move with it. It hands out
+/// vectorCam, which rests where the filming camera rests, for the box's conversion.
 /// </summary>
 public class CsTargetCamera : MonoBehaviour
 {
     public Transform vectorCam;
 
+    void LateUpdate()
+    {
+        transform.position = Target().position;
+    }
+
     public void PosSet()
     {
-        Transform target = transform.parent.FindChild("cameraTarget");
-        transform.position = target.position;
-        transform.rotation = target.rotation;
+        transform.position = Target().position;
+        transform.rotation = Target().rotation;
+    }
+
+    Transform Target()
+    {
+        return transform.parent.FindChild("cameraTarget");
     }
 
     public Transform GetVectorCam()

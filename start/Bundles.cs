@@ -122,10 +122,12 @@ public static partial class AppScene
         }
         Node("bg", t);
         Node("pt", t);
-        Transform cam = Cam("camera", t, 1 << CharLayer, 2f).transform;
+        // The filming camera moves with dummyCam; vectorCam, filming nothing, rests where it rests.
+        Transform cam = Node("camera", t);
         Node("cameraTarget", cam);
         CsTargetCamera dummyCam = Go("dummyCam", cam).Add<CsTargetCamera>();
-        dummyCam.vectorCam = Cam("vectorCam", dummyCam.transform, 1 << CharLayer, 2f).Off().transform;
+        Cam("sceneCamera", dummyCam.transform, 1 << CharLayer, 2f);
+        dummyCam.vectorCam = Cam("vectorCam", cam, 0, 2f).Off().transform;
         GameObject effect = Go("effect", t);
         effect.Add<ParticleSystem>();
         effect.Add<EffectScale>();

@@ -67,12 +67,8 @@ public class PhotoTests
     public void HandleDraggedToTwiceItsDistance_ScalesCharacterAndEffectBy2()
     {
         CsAppManager app = SceneScreen(null);
-        User.Tap(app.animationSelect.animationGrid.FindChild("anim_1").gameObject);
-        CsContiManager scenes = app.GetContiManager();
-        Assert.True(Host.RunUntil(() => scenes.saveCharIndex == 1, 5f));
-        Assert.True(Host.RunUntil(() => !scenes.IsPlaying() && app.resizeContollerBtn.GetComponent<BoxCollider>().enabled, 20f));
+        GameObject character = SceneWithBox(app, 1);
         Transform box = app.resizeContoller.transform, handle = app.resizeContollerBtn.transform;
-        GameObject character = scenes.GetsaveChar();
         Transform pivot = character.GetComponent<CsResizeController>().pivot.transform;
         EffectScale effect = character.GetComponentInChildren<EffectScale>();
         ParticleSystem particles = effect.GetComponent<ParticleSystem>();
@@ -80,16 +76,33 @@ public class PhotoTests
         float particle = particles.startSize;
 
         Vector3 from = handle.position + new Vector3(60f, 60f, 0f), to = box.position + (handle.position - box.position) * 2f;
-        Fingers(app, TouchPhase.Began, from);
-        for (int i = 1; i <= 10; i++) Fingers(app, TouchPhase.Moved, Vector3.Lerp(from, to, i / 10f));
-        Fingers(app, TouchPhase.Ended, to);
-        Host.SetTouches();
-        Host.Step();
+        Drag(app, from, to);
 
         Assert.Equal(2f * size.x, pivot.localScale.x, 2);
         Assert.Equal(2f * size.y, pivot.localScale.y, 2);
         Assert.Equal(2f * effectSize.x, effect.transform.localScale.x, 2);
         Assert.Equal(2f * particle, particles.startSize, 2);
+    }
+
+    [Fact]
+    public void BoxDraggedInAScene_MovesTheCharacterWithTheFingerAndTheBackgroundStays()
+    {
+        CsAppManager app = SceneScreen(null);
+        Transform character = SceneWithBox(app, 7).transform;
+        Camera cam = character.GetComponentInChildren<Camera>();   // the one filming the scene; vectorCam is still off
+        Transform[] shown = { character.GetComponent<CsResizeController>().pivot.transform, character.FindChild("effect"), character.FindChild("bg") };
+        Vector3[] at = Array.ConvertAll(shown, t => cam.WorldToScreenPoint(t.position));
+
+        Vector3 from = app.resizeContoller.transform.position, finger = new Vector3(-150f, 90f, 0f);
+        Vector3 to = app.uiCamere.ScreenToWorldPoint(app.uiCamere.WorldToScreenPoint(from) + finger);
+        Drag(app, from, to);
+
+        for (int i = 0; i < shown.Length; i++)
+        {
+            Vector3 moved = cam.WorldToScreenPoint(shown[i].position) - at[i], expected = i < 2 ? finger : Vector3.zero;
+            Assert.InRange(moved.x, expected.x - 2f, expected.x + 2f);
+            Assert.InRange(moved.y, expected.y - 2f, expected.y + 2f);
+        }
     }
 
     [Fact]
@@ -114,6 +127,16 @@ public class PhotoTests
         return app;
     }
 
+    // Scene n picked on the scene screen, played, and its character's box ready; the scene's character.
+    static GameObject SceneWithBox(CsAppManager app, int n)
+    {
+        User.Tap(app.animationSelect.animationGrid.FindChild("anim_" + n).gameObject);
+        CsContiManager scenes = app.GetContiManager();
+        Assert.True(Host.RunUntil(() => scenes.saveCharIndex == n, 5f));
+        Assert.True(Host.RunUntil(() => !scenes.IsPlaying() && app.resizeContollerBtn.GetComponent<BoxCollider>().enabled, 20f));
+        return scenes.GetsaveChar();
+    }
+
     Touch[] fingers = new Touch[0];
 
     // Fingers at these points of the UI world for one frame, each moved from where it was.
@@ -126,6 +149,16 @@ public class PhotoTests
             touches[i] = new Touch { phase = phase, position = p, deltaPosition = i < fingers.Length ? p - fingers[i].position : Vector2.zero };
         }
         Host.SetTouches(fingers = touches);
+        Host.Step();
+    }
+
+    // One finger down at from, moved to to in ten frames, and lifted.
+    void Drag(CsAppManager app, Vector3 from, Vector3 to)
+    {
+        Fingers(app, TouchPhase.Began, from);
+        for (int i = 1; i <= 10; i++) Fingers(app, TouchPhase.Moved, Vector3.Lerp(from, to, i / 10f));
+        Fingers(app, TouchPhase.Ended, to);
+        Host.SetTouches();
         Host.Step();
     }
 
