@@ -1,4 +1,5 @@
 using System.IO;
+using com.wapplecloud.libwapple;
 using UnityEngine;
 using Xunit;
 
@@ -26,22 +27,30 @@ public class StartTests
     }
 
     [Fact]
-    public void SecondStart_SkipsTheTourAndShowsBothCharactersDownloaded()
+    public void LaterStarts_NeitherAskNorDownload_AndOfflineLoadTheSavedCharactersFromTheCache()
     {
         App.NewDevice();
-        App.Start("dontagain_btn");
+        App.Start();
 
         Host.Reset();
         CsAppManager app = AppScene.Build();
-        bool sawIntro = false, sawPopup = false;
+        bool sawIntro = false, sawPopup = false, sawDownload = false;
         Assert.True(Host.RunUntil(() =>
         {
             sawIntro |= app.interactiveIntro != null;
             sawPopup |= app.connector.popup.activeInHierarchy;
+            sawDownload |= app.mainManager.mainGridList.Exists(c => c.GetComponent<CsDisplayCharacterInfo>().IsClippingObj());
             return User.MainShown(app);
         }, 60f));
         Assert.False(sawIntro);
         Assert.False(sawPopup);
+        Assert.False(sawDownload);
+        Assert.Equal(new[] { "Bori", "Mongi" }, Names(app));
+
+        Host.Reset();
+        wappleWrapper.Offline = true;
+        app = AppScene.Build();
+        Assert.True(Host.RunUntil(() => User.MainShown(app), 60f));
         Assert.Equal(new[] { "Bori", "Mongi" }, Names(app));
     }
 

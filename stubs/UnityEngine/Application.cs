@@ -1,7 +1,8 @@
-// Stands in for Unity's Application, Screen, PlayerPrefs and SystemInfo (folders and language from settings).
+// Stands in for Unity's Application, Screen, PlayerPrefs (kept in the data folder) and SystemInfo (folders and language from settings).
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Text.Json;
 
 namespace UnityEngine
 {
@@ -52,12 +53,35 @@ namespace UnityEngine
 
     public static class PlayerPrefs
     {
-        static readonly Dictionary<string, string> prefs = new Dictionary<string, string>();
-        static PlayerPrefs() { Host.Resetting += prefs.Clear; }
-        public static string GetString(string key, string defaultValue = "") { string v; return prefs.TryGetValue(key, out v) ? v : defaultValue; }
-        public static void SetString(string key, string value) { prefs[key] = value; }
-        public static void DeleteKey(string key) { prefs.Remove(key); }
+        static readonly DeviceFile<Dictionary<string, string>> prefs = new DeviceFile<Dictionary<string, string>>(() => Application.persistentDataPath, "playerprefs.json");
+        public static string GetString(string key, string defaultValue = "") { string v; return prefs.Value.TryGetValue(key, out v) ? v : defaultValue; }
+        public static void SetString(string key, string value) { prefs.Value[key] = value; prefs.Save(); }
+        public static void DeleteKey(string key) { prefs.Value.Remove(key); prefs.Save(); }
         public static void Save() { }
+    }
+
+    /// The host's part: what the device keeps in a file of one of its folders between starts, read on first
+    /// use after a start (Host.Reset) and written by Save.
+    public sealed class DeviceFile<T> where T : class, new()
+    {
+        readonly Func<string> folder;
+        readonly string name;
+        string path;
+        T value;
+
+        public DeviceFile(Func<string> folder, string name) { this.folder = folder; this.name = name; Host.Resetting += () => value = null; }
+
+        public T Value
+        {
+            get
+            {
+                if (value != null) return value;
+                path = Path.Combine(folder(), name);
+                return value = File.Exists(path) ? JsonSerializer.Deserialize<T>(File.ReadAllText(path)) : new T();
+            }
+        }
+
+        public void Save() { File.WriteAllText(path, JsonSerializer.Serialize(Value)); }
     }
 
     public static class SystemInfo

@@ -1,4 +1,4 @@
-// Stands in for Unity's WWW, AssetBundle, Caching, Resources and TextAsset: files, host-registered URLs and bundles.
+// Stands in for Unity's WWW, AssetBundle, Caching (kept in the cache folder), Resources and TextAsset: files, host-registered URLs and bundles.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -36,6 +36,7 @@ namespace UnityEngine
         {
             if (loaded || !isDone) return;
             loaded = true;
+            if (string.IsNullOrEmpty(url)) { err = "URL is empty"; return; }
             if (version >= 0)
             {
                 bundle = AssetBundle.Open(url);
@@ -99,12 +100,11 @@ namespace UnityEngine
 
     public static class Caching
     {
-        static readonly HashSet<string> cached = new HashSet<string>();
-        static Caching() { Host.Resetting += cached.Clear; }
-        internal static void Remember(string url, int version) { cached.Add(version + " " + url); }
+        static readonly DeviceFile<HashSet<string>> cached = new DeviceFile<HashSet<string>>(() => Application.temporaryCachePath, "caching.json");
+        internal static void Remember(string url, int version) { cached.Value.Add(version + " " + url); cached.Save(); }
         public static bool ready { get { return true; } }
-        public static bool IsVersionCached(string url, int version) { return cached.Contains(version + " " + url); }
-        public static bool CleanCache() { cached.Clear(); return true; }
+        public static bool IsVersionCached(string url, int version) { return cached.Value.Contains(version + " " + url); }
+        public static bool CleanCache() { cached.Value.Clear(); cached.Save(); return true; }
     }
 
     public static class Resources

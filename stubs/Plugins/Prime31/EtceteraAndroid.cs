@@ -1,4 +1,4 @@
-// Stands in for Prime31 Etcetera (Android): album picker (the photo named by ALBUM_PHOTO), image sizes and scaling, local notifications.
+// Stands in for Prime31 Etcetera (Android): album picker (the photo named by ALBUM_PHOTO), image sizes and scaling, local notifications (kept in the data folder).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,10 +11,10 @@ namespace Prime31
 	{
 		public record Notification(int Id, long Seconds, string Title, string Text);
 
-		public static readonly List<Notification> Notifications = new List<Notification>();
-		static int lastId;
+		class Pending { public int LastId { get; set; } public List<Notification> List { get; set; } = new List<Notification>(); }
 
-		static EtceteraAndroid() { Host.Resetting += () => { Notifications.Clear(); lastId = 0; }; }
+		static readonly DeviceFile<Pending> pending = new DeviceFile<Pending>(() => Application.persistentDataPath, "notifications.json");
+		public static List<Notification> Notifications { get { return pending.Value.List; } }
 
 		// The picked photo is copied to the app's data folder under the given name; no photo is a cancel.
 		public static void promptForPictureFromAlbum(string name)
@@ -59,8 +59,9 @@ namespace Prime31
 
 		public static int scheduleNotification(long secondsFromNow, string title, string subtitle, string tickerText, string extraData, int requestCode)
 		{
-			int id = requestCode >= 0 ? requestCode : ++lastId;
+			int id = requestCode >= 0 ? requestCode : ++pending.Value.LastId;
 			Notifications.Add(new Notification(id, secondsFromNow, title, subtitle));
+			pending.Save();
 			Debug.Log("notification " + id + " in " + secondsFromNow + " s: " + title + " / " + subtitle);
 			return id;
 		}
@@ -68,12 +69,14 @@ namespace Prime31
 		public static void cancelNotification(int id)
 		{
 			Notifications.RemoveAll(n => n.Id == id);
+			pending.Save();
 			Debug.Log("notification " + id + " cancelled");
 		}
 
 		public static void cancelAllNotifications()
 		{
 			Notifications.Clear();
+			pending.Save();
 			Debug.Log("all notifications cancelled");
 		}
 	}
