@@ -28,6 +28,27 @@ public class PurchaseTests
     }
 
     [Fact]
+    public void LockedScene_BoughtOffline_TakesNoCoinAndSucceedsOnline()
+    {
+        CsAppManager app = Start(5, true);
+        App.ToSceneScreen(app, 1, 3f);
+        GameObject purchase = App.NextOnScene(app, 10, app.popUpManager.GetPurchase());
+        wappleWrapper.Offline = true;
+        App.TapButton(purchase, "btn_confirm");
+        CsErrorPopUp bubble = app.errorManager.errorPopUp;
+        Assert.True(Host.RunUntil(() => App.Shows(bubble.gameObject), 3f));
+        Assert.Equal(5, wappleWrapper.Accounts[Mail].Coins);
+        Assert.Empty(wappleWrapper.Accounts[Mail].Purchased);
+        Assert.Equal("5", app.GetUserCoin());
+
+        wappleWrapper.Offline = false;
+        App.TapButton(bubble.gameObject, "btn_confirm");
+        App.TapButton(App.NextOnScene(app, 10, purchase), "btn_confirm");
+        Assert.True(Host.RunUntil(() => App.Shows(app.popUpManager.GetPurchased()), 3f));
+        Assert.Equal(5 - wappleWrapper.Goods.Single(g => g.Name == "Mongi10").Price, wappleWrapper.Accounts[Mail].Coins);
+    }
+
+    [Fact]
     public void LockedScene_WithNoCoins_ShowsNotEnoughCoinsThenTheStore()
     {
         CsAppManager app = Start(0, true);

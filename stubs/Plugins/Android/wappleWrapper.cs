@@ -98,7 +98,6 @@ namespace com.wapplecloud.libwapple
 
         static void Answer(string method, object data)
         {
-            if (Offline) { Fail(method, NetworkError, "network is unreachable"); return; }
             Send("onResponse", method + "|" + JsonSerializer.Serialize(new { result = new { data, error = 0, msg = "" } }));
         }
 
@@ -107,8 +106,16 @@ namespace com.wapplecloud.libwapple
             Send("onError", method + "|" + code + "|" + msg);
         }
 
+        // Offline, a call is answered with the network error before it changes anything.
+        static bool Online(string method)
+        {
+            if (Offline) Fail(method, NetworkError, "network is unreachable");
+            return !Offline;
+        }
+
         static bool LoggedIn(string method)
         {
+            if (!Online(method)) return false;
             if (User == null) Fail(method, PermissionDenied, "login required");
             return User != null;
         }
@@ -147,6 +154,7 @@ namespace com.wapplecloud.libwapple
         // User
         public void createUser(string email, string password)
         {
+            if (!Online("createUser")) return;
             if (string.IsNullOrEmpty(email) || string.IsNullOrEmpty(password)) { Fail("createUser", ParameterMissing, "email and password required"); return; }
             if (Accounts.ContainsKey(email)) { Fail("createUser", EmailIsAlreadyUsed, "email is already used"); return; }
             Account a = new Account { Id = "u" + (Accounts.Count + 1), Email = email, Password = password };
@@ -181,6 +189,7 @@ namespace com.wapplecloud.libwapple
 
         public void findPassword(string email)
         {
+            if (!Online("findPassword")) return;
             PasswordResets.Add(email);
             if (email == null || !Accounts.ContainsKey(email)) Fail("findPassword", UnknownUser, "unknown user");
             else Answer("findPassword", new { email });
@@ -189,6 +198,7 @@ namespace com.wapplecloud.libwapple
         // Auth
         public void login(string email, string password)
         {
+            if (!Online("login")) return;
             Account a;
             if (email == null || !Accounts.TryGetValue(email, out a)) { Fail("login", UnknownUser, "unknown user"); return; }
             if (a.Password != password) { Fail("login", InvalidPassword, "invalid password"); return; }
@@ -198,6 +208,7 @@ namespace com.wapplecloud.libwapple
 
         public void logout()
         {
+            if (!Online("logout")) return;
             string id = User == null ? "" : User.Id;
             User = null;
             Answer("logout", new { id });
@@ -206,6 +217,7 @@ namespace com.wapplecloud.libwapple
         // File
         public void getFileInfoWithName(string name)
         {
+            if (!Online("getFileInfoWithName")) return;
             Load();
             if (name == null || !files.ContainsKey(name)) Fail("getFileInfoWithName", DataNotFound, "no such file");
             else Answer("getFileInfoWithName", FileData(name));
@@ -213,6 +225,7 @@ namespace com.wapplecloud.libwapple
 
         public void logMessageSend(string via, string fileID)
         {
+            if (!Online("logMessageSend")) return;
             ShareLog log = new ShareLog { Id = "log" + (ShareLogs.Count + 1), Via = via, FileId = fileID, Email = User == null ? null : User.Email };
             ShareLogs.Add(log);
             Answer("logMessageSend", new { id = log.Id, d = new { via = via ?? "", file = fileID ?? "" } });
@@ -221,6 +234,7 @@ namespace com.wapplecloud.libwapple
         // Goods
         public void listGoods(string order, int skip, int limit, string sortBy, string op)
         {
+            if (!Online("listGoods")) return;
             Load();
             Answer("listGoods", Page(goods, skip, limit).Select(GoodData).ToArray());
         }
@@ -246,6 +260,7 @@ namespace com.wapplecloud.libwapple
         // Push
         public void registerDeviceUUID(string uuid)
         {
+            if (!Online("registerDeviceUUID")) return;
             if (string.IsNullOrEmpty(uuid)) { Fail("registerDeviceUUID", ParameterMissing, "uuid required"); return; }
             Devices[uuid] = User == null ? "" : User.Email;
             Answer("registerDeviceUUID", new { id = uuid });
@@ -253,6 +268,7 @@ namespace com.wapplecloud.libwapple
 
         public void unregisterDeviceUUID(string uuid)
         {
+            if (!Online("unregisterDeviceUUID")) return;
             if (uuid == null || !Devices.Remove(uuid)) Fail("unregisterDeviceUUID", DataNotFound, "no such device");
             else Answer("unregisterDeviceUUID", new { id = uuid });
         }
