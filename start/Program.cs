@@ -49,7 +49,10 @@ public static class User
                 }
             }
             else if (popup.activeInHierarchy && !popup.animation.isPlaying)
+            {
+                Debug.Log("mobile-data question answered: " + popupButton);
                 Tap(popup.transform.FindChild(popupButton).gameObject);
+            }
             Host.Step();
         }
         return true;
