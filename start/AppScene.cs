@@ -71,13 +71,14 @@ public static partial class AppScene
         CsBgm bgm = Go("BGM", r).Add<CsBgm>();
         CsSettingManager setting = Go("sceneSetting", r, -1080f).Add<CsSettingManager>();
 
-        // Backgrounds: the built-in one and the photo one (bgRoot > middle > rotation > photo).
+        // Backgrounds: the built-in one and the photo one (bgRoot > middle > rotation > photo), the photo in
+        // world units under a root of its own, which the animation camera shows.
         GameObject defaultBg = Go("defaultBackground", r);
         defaultBg.Add<MeshRenderer>();
-        Animator bgRoot = Go("bgRoot", r).Add<Animator>();
+        Animator bgRoot = Root("bgRoot", 0).Add<Animator>();
         GameObject customBG = Go("customBG", Node("bgRotation", Node("bgMiddle", bgRoot.transform)));
         customBG.Add<MeshRenderer>();
-        Z(Box(customBG.transform, 1080f, 1920f), 200f);
+        Box(customBG.transform, 1f, 1f);     // a unit quad
         CsControlCustomBG bgCtl = customBG.Add<CsControlCustomBG>();
         customBG.SetActive(false);
         CsTouchCustomBG touchBg = Z(Box(Go("touchPanel_ui", r).transform, 1080f, 1920f).Add<CsTouchCustomBG>(), 150f);
@@ -543,8 +544,10 @@ public static partial class AppScene
         app.doneBtn = next;
         app.touchBg = touchBg.gameObject;
 
+        uiRoot.transform.localScale = root.transform.localScale = Vector3.one * UIRootScale;
         uiRoot.SetActive(true);
         root.SetActive(true);
+        bgRoot.gameObject.SetActive(true);
         return app;
     }
 

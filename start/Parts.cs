@@ -6,6 +6,9 @@ using UnityEngine;
 public static partial class AppScene
 {
     public const int UILayer = 5, CharLayer = 8, IntroLayer = 9;
+    // NGUI's units: an orthographic size of 1 shows 2 units of height, and a UI root scaled by 2 / 1920 lays
+    // its widgets out in the pixels of a 1080 x 1920 screen.
+    const float UIRootScale = 2f / 1920f;
     static readonly string[] Slide = { "move_in_RtoL", "move_out_RtoL", "move_in_LtoR", "move_out_LtoR" };
     static readonly string[] Bubble = { "BubbleOpen", "BubbleClose" };
 
@@ -158,7 +161,7 @@ public static partial class AppScene
     {
         Camera c = Go(name, parent).Add<Camera>();
         c.orthographic = true;
-        c.orthographicSize = 960f;
+        c.orthographicSize = 1f;
         c.cullingMask = mask;
         c.depth = depth;
         c.transform.localPosition = new Vector3(0f, 0f, -1000f);

@@ -10,6 +10,7 @@ public static partial class AppScene
     {
         GameObject g = Asset("intro", IntroLayer);
         Transform t = g.transform;
+        t.localScale = Vector3.one * UIRootScale;
         CsIntro intro = g.Add<CsIntro>();
         g.Add<UIPanel>();
         Box(intro, 1080f, 1920f);

@@ -35,7 +35,7 @@ public class PhotoTests
     }
 
     [Fact]
-    public void PinchAndRelease_GrowWithinTheLimitAndSpringBack()
+    public void PinchAndRelease_GrowWithinTheLimitAndKeepThePlace()
     {
         CsAppManager app = SceneScreen(Jpeg(4000, 3000, false));
         User.Tap(app.album.gameObject);
@@ -43,24 +43,50 @@ public class PhotoTests
         Transform bg = app.customBG.transform;
         float width = bg.localScale.x;
 
-        Vector3 a = new Vector3(400f, -600f, 0f);
+        Vector3 a = new Vector3(400f, -600f, 0f) * Px;
         Fingers(app, TouchPhase.Began, a);
         Assert.True(Host.RunUntil(() => app.GetState() == CsAppManager.State.controllBG, 2f));
-        for (int i = 1; i <= 10; i++) Fingers(app, TouchPhase.Moved, a + new Vector3(-20f * i, 0f, 0f));
-        a += new Vector3(-200f, 0f, 0f);
-        Fingers(app, TouchPhase.Stationary, a, a + new Vector3(0f, 100f, 0f));
-        for (int i = 1; i <= 20; i++) Fingers(app, TouchPhase.Moved, a, a + new Vector3(0f, 100f + 75f * i, 0f));
+        for (int i = 1; i <= 10; i++) Fingers(app, TouchPhase.Moved, a + new Vector3(-20f * i, 0f, 0f) * Px);
+        a += new Vector3(-200f, 0f, 0f) * Px;
+        Fingers(app, TouchPhase.Stationary, a, a + new Vector3(0f, 100f, 0f) * Px);
+        for (int i = 1; i <= 20; i++) Fingers(app, TouchPhase.Moved, a, a + new Vector3(0f, 100f + 75f * i, 0f) * Px);
         float grown = bg.localScale.x / width;
         Assert.InRange(grown, 12f, 15f);
-        float limit = (bg.localScale.x - 1.125f) / 2f;
-        Assert.True(Math.Abs(bg.position.x) > limit);
 
         Fingers(app, TouchPhase.Ended, a, a);
         Host.SetTouches();
         Host.Run(3f);
-        Assert.InRange(Math.Abs(bg.position.x), 0f, limit + 0.01f);
+        Assert.Equal(-200f * Px, bg.position.x, 4);     // well inside the grown photo's limit
         Assert.Equal(grown, bg.localScale.x / width);
         Assert.Equal(CsAppManager.State.selectAnimation, app.GetState());
+    }
+
+    [Fact]
+    public void PhotoDragged_MovesWithTheFingerAndStays_OrSpringsBackFromPastTheLimit()
+    {
+        CsAppManager app = SceneScreen(Jpeg(2400, 1600, false));
+        User.Tap(app.album.gameObject);
+        Assert.True(Host.RunUntil(() => app.customBG.activeSelf, 5f));
+        Transform bg = app.customBG.transform;
+        Assert.Equal(new Vector2(1.125f, 0.75f), (Vector2)bg.localScale);
+
+        Func<float, Vector2> up = dy => new Vector2(660f, 240f + dy);     // beside the character, below the buttons
+        Touches(TouchPhase.Began, up(0f));
+        Touches(TouchPhase.Moved, up(24f));
+        Assert.Equal(0.0375f, bg.position.y, 4);     // 24 px of the screen's 1280 are 2 units
+        Touches(TouchPhase.Ended, up(24f));
+        Host.SetTouches();
+        Host.Run(3f);
+        Assert.Equal(0.0375f, bg.position.y, 4);
+
+        Touches(TouchPhase.Began, up(0f));
+        for (int i = 1; i <= 10; i++) Touches(TouchPhase.Moved, up(60f * i));
+        Assert.Equal(0.0375f + 0.9375f, bg.position.y, 4);
+        Touches(TouchPhase.Ended, up(600f));
+        Host.SetTouches();
+        Host.Run(3f);
+        Assert.Equal((2f - 0.75f) / 2f, bg.position.y, 4);     // the limit: half the gap to the screen's 2 units
+        Assert.Equal(0f, bg.position.x);
     }
 
     [Fact]
@@ -79,7 +105,7 @@ public class PhotoTests
         Vector3 size = pivot.localScale, effectSize = effect.transform.localScale;
         float particle = particles.startSize;
 
-        Vector3 from = handle.position + new Vector3(60f, 60f, 0f), to = box.position + (handle.position - box.position) * 2f;
+        Vector3 from = handle.position + new Vector3(60f, 60f, 0f) * Px, to = box.position + (handle.position - box.position) * 2f;
         Fingers(app, TouchPhase.Began, from);
         for (int i = 1; i <= 10; i++) Fingers(app, TouchPhase.Moved, Vector3.Lerp(from, to, i / 10f));
         Fingers(app, TouchPhase.Ended, to);
@@ -114,17 +140,21 @@ public class PhotoTests
         return app;
     }
 
+    const float Px = 2f / 1920f;    // a pixel of the UI's 1080 x 1920 layout, in UI world units
     Touch[] fingers = new Touch[0];
 
-    // Fingers at these points of the UI world for one frame, each moved from where it was.
+    // Fingers at these points of the UI world for one frame.
     void Fingers(CsAppManager app, TouchPhase phase, params Vector3[] points)
+    {
+        Touches(phase, Array.ConvertAll(points, p => (Vector2)app.uiCamere.WorldToScreenPoint(p)));
+    }
+
+    // Fingers at these screen points for one frame, each moved from where it was.
+    void Touches(TouchPhase phase, params Vector2[] points)
     {
         Touch[] touches = new Touch[points.Length];
         for (int i = 0; i < points.Length; i++)
-        {
-            Vector2 p = app.uiCamere.WorldToScreenPoint(points[i]);
-            touches[i] = new Touch { phase = phase, position = p, deltaPosition = i < fingers.Length ? p - fingers[i].position : Vector2.zero };
-        }
+            touches[i] = new Touch { phase = phase, position = points[i], deltaPosition = i < fingers.Length ? points[i] - fingers[i].position : Vector2.zero };
         Host.SetTouches(fingers = touches);
         Host.Step();
     }
