@@ -6,7 +6,9 @@ using UnityEngine;
 public static partial class AppScene
 {
     public const int UILayer = 5, CharLayer = 8, IntroLayer = 9;
-    const float ScreenHeight = 1920f;   // in the layout units (pixels) the UI's objects are placed in
+    // The UI's layout is 1080 x 1920 pixels. NGUI's units: an orthographic size of 1 shows 2 units of height, and
+    // a UI root scaled by 2 / 1920 lays its widgets out in those pixels.
+    const float ScreenHeight = 1920f, UIRootScale = 2f / ScreenHeight;
     static readonly string[] Slide = { "move_in_RtoL", "move_out_RtoL", "move_in_LtoR", "move_out_LtoR" };
     static readonly string[] Bubble = { "BubbleOpen", "BubbleClose" };
 
@@ -159,7 +161,7 @@ public static partial class AppScene
     {
         Camera c = Go(name, parent).Add<Camera>();
         c.orthographic = true;
-        c.orthographicSize = 960f;
+        c.orthographicSize = 1f;
         c.cullingMask = mask;
         c.depth = depth;
         c.transform.localPosition = new Vector3(0f, 0f, -1000f);
