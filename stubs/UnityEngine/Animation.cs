@@ -34,7 +34,7 @@ namespace UnityEngine
     public class AnimationClip : Object
     {
         readonly List<AnimationEvent> list = new List<AnimationEvent>();
-        readonly List<(string path, AnimationCurve curve)> curves = new List<(string, AnimationCurve)>();
+        readonly List<AnimationCurve> curves = new List<AnimationCurve>();
 
         public AnimationClip() { }
         public AnimationClip(string name, float length) { this.name = name; this.length = length; }
@@ -46,19 +46,17 @@ namespace UnityEngine
 
         public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve)
         {
-            if (type != typeof(Transform) || propertyName != "localPosition.y") throw new NotSupportedException(propertyName);
-            curves.Add((relativePath, curve));
+            if (relativePath != "" || type != typeof(Transform) || propertyName != "localPosition.y") throw new NotSupportedException(propertyName);
+            curves.Add(curve);
         }
 
-        /// Sets the curves' values at time on go's transform, or on the child a curve's path names.
+        /// Sets the curves' values at time on go's transform.
         internal void Sample(GameObject go, float time)
         {
-            foreach (var c in curves)
+            foreach (AnimationCurve c in curves)
             {
-                Transform t = c.path == "" ? go.transform : go.transform.Find(c.path);
-                if (t == null) continue;
-                Vector3 p = t.localPosition;
-                t.localPosition = new Vector3(p.x, c.curve.Evaluate(time), p.z);
+                Vector3 p = go.transform.localPosition;
+                go.transform.localPosition = new Vector3(p.x, c.Evaluate(time), p.z);
             }
         }
 
