@@ -5,8 +5,7 @@ using System.Xml;
 public sealed class CharSaveIO
 {
 	/// <summary>
-	/// Reads the child-element layout (Name, Key, Url). CharWriteValue writes CharName, CharKey and
-	/// CharUrl instead, so its files do not read back through this method.
+	/// Reads the child-element layout (Name, Key, Url) that CharWriteValue writes.
 	/// </summary>
 	public static List<CharInfo> CharReadValue(string filePath)
 	{
@@ -50,7 +49,7 @@ public sealed class CharSaveIO
 		return _characterInfoList;
 	}	
 	/// <summary>
-	/// Writes a child-element layout whose tags differ from those CharReadValue expects.
+	/// Writes the child-element layout that CharReadValue reads.
 	/// </summary>
 	public static void CharWriteValue(List<CharInfo> characterInfoList,string filePath)
 	{
@@ -63,15 +62,15 @@ public sealed class CharSaveIO
 		{
 			XmlElement charElement = doc.CreateElement("CharInfo");
 			
-			XmlElement nameElement = doc.CreateElement("CharName");
+			XmlElement nameElement = doc.CreateElement("Name");
 			nameElement.InnerText = _info.name;
 			charElement.AppendChild(nameElement);
 			
-			XmlElement keyElement = doc.CreateElement("CharKey");
+			XmlElement keyElement = doc.CreateElement("Key");
 			keyElement.InnerText = _info.key;
 			charElement.AppendChild(keyElement);
 			
-			XmlElement urlElement = doc.CreateElement("CharUrl");
+			XmlElement urlElement = doc.CreateElement("Url");
 			urlElement.InnerText = _info.url;
 			charElement.AppendChild(urlElement);
 			

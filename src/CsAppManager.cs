@@ -653,7 +653,7 @@ public void SignUp(string _email, string _password, string _nick, int _year, int
     account = _email;
     password = _password;
 
-    signup_nick = string.Empty;
+    signup_nick = _nick;
     signup_year = _year;
     signup_month = _month;
     signup_day = _day;

@@ -132,6 +132,13 @@ public class CsConnectMainAssetBundle : MonoBehaviour {
 		downlaodManager.DownloadAssetBundle(listBundleName, version);
 		while(!downlaodManager.IsDownloadDone()) yield return null;
 		
+		// A failed list download falls back to the saved versions, as a failed path xml does.
+		if (downlaodManager.error != string.Empty)
+		{
+			StartCoroutine("FailServer");
+			yield break;
+		}
+		
 		GameObject bundleObj = (GameObject)Instantiate(downlaodManager.GetBundleObject());
 		characterInfo = bundleObj.GetComponent<CsCharacterInfoList>();
 		ConnectMainCharacterInfo();
@@ -165,8 +172,10 @@ public class CsConnectMainAssetBundle : MonoBehaviour {
         while (!downlaodManager.IsDownloadDone())
             yield return null;
 
-        // Without a saved VersionInfo.xml no download runs and GetBundleObject returns null, so
-        // Instantiate fails.
+        // Without a saved VersionInfo.xml no download runs, so there is no list to show; the
+        // intro's wait then reports the network error.
+        if (downlaodManager.error != string.Empty) yield break;
+
         GameObject bundleObj = (GameObject)Instantiate(downlaodManager.GetBundleObject());
         characterInfo = bundleObj.GetComponent<CsCharacterInfoList>();
         ConnectMainCharacterInfo();
@@ -297,6 +306,7 @@ public class CsConnectMainAssetBundle : MonoBehaviour {
 				while (!appManager.IsGetDataDone()) yield return null;
 				
 				string _path = appManager.GetFIPkgURL();
+				appManager.ResetFileInfo();
 				
 				if (scriptMain.savedCode == string.Empty) scriptMain.savedCode = _path;
 													
@@ -435,8 +445,9 @@ public class CsConnectMainAssetBundle : MonoBehaviour {
 			needTutorial = false;
 			appManager.TutorialPlay();
 		}
-		// Reads the file unconditionally; if it was never written, Load throws.
-		readCharInfoList = CharSaveIO.CharRead(Application.persistentDataPath + "/charInfoList.xml");
+		// A pass that wrote no file (offline from the start) keeps the list it has.
+		if (System.IO.File.Exists(Application.persistentDataPath + "/charInfoList.xml") == true)
+			readCharInfoList = CharSaveIO.CharRead(Application.persistentDataPath + "/charInfoList.xml");
 		
 	}
 }

@@ -38,7 +38,6 @@ public class CsNoticeManager : MonoBehaviour
 
     private IEnumerator LoadXML()
     {
-        isLoadNotice = false;
         while(appManager.IsGetDataDone() == false)
         {
             yield return null;
@@ -54,6 +53,7 @@ public class CsNoticeManager : MonoBehaviour
         if (xmlPath == string.Empty || xmlPath == null)
         {
             appManager.noticeNetworkFail = true;
+            isLoadNotice = false;
         }
         else
         {
@@ -67,6 +67,14 @@ public class CsNoticeManager : MonoBehaviour
             WWW xml = new WWW(xmlPath);
 
             yield return xml;
+
+            // A failed download is a network failure too, and the next opening tries again.
+            if (xml.error != null)
+            {
+                appManager.noticeNetworkFail = true;
+                isLoadNotice = false;
+                yield break;
+            }
 
             XmlDocument noticeXML = new XmlDocument();
             noticeXML.XmlResolver = null;

@@ -104,8 +104,14 @@ public class CsPasswordFind : MonoBehaviour
 
     public void EmailSend()
     {
+        // Ignores the request while another close is running, as ClosePasswordFind does.
+        if(appManager.isPopupPlay == true)
+        {
+            return;
+        }
+
         isSend = true;
-        // This call does not check or set isPopupPlay, unlike ClosePasswordFind.
+        appManager.isPopupPlay = true;
         StartCoroutine("Close");
     }
 

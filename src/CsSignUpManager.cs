@@ -168,7 +168,7 @@ public class CsSignUpManager : MonoBehaviour {
         else {
             // The birth date comes from the label text; Convert.ToInt32 throws if a label ever
             // holds non-numeric text.
-            appManager.SignUp( GetSignupID() , GetSignupPassword() , string.Empty , 
+            appManager.SignUp( GetSignupID() , GetSignupPassword() , GetSignUpName() , 
                                System.Convert.ToInt32(GetSignUpYear()) , 
                                System.Convert.ToInt32(GetSignUpMonth()) , 
                                System.Convert.ToInt32(GetSignUpDay()) , isMale );
@@ -289,8 +289,8 @@ public class CsSignUpManager : MonoBehaviour {
                 transsignupDim_1.gameObject.SetActive(true);
                 transsignupDim_2.gameObject.SetActive(true);
                 actDays = selectYears;
-                // A new set of buttons is instantiated each time the picker opens.
-                CreatYearBtn();
+                // The buttons are instantiated the first time the picker opens.
+                if ( selectYears.childCount == 0 ) CreatYearBtn();
                 break;
             case "month":
                 isMonth = true;
@@ -304,7 +304,7 @@ public class CsSignUpManager : MonoBehaviour {
                 transsignupDim_1.gameObject.SetActive(true);
                 transsignupDim_2.gameObject.SetActive(true);
                 actDays = selectMonths;
-                CreatMonthBtn();
+                if ( selectMonths.childCount == 0 ) CreatMonthBtn();
                 break;
             case "day":
                 isDay = true;
@@ -318,7 +318,7 @@ public class CsSignUpManager : MonoBehaviour {
                 transsignupDim_1.gameObject.SetActive(true);
                 transsignupDim_2.gameObject.SetActive(true);
                 actDays = selectDays;
-                CreatDayBtn();
+                if ( selectDays.childCount == 0 ) CreatDayBtn();
                 break;
 
         }

@@ -91,8 +91,9 @@ public class MiAlbumEtcetera : MonoBehaviour
 		EtceteraAndroid.scaleImageAtPath( imagePath, imageScale );
 		
 		
-		TextureLoaded( EtceteraAndroid.textureFromFileAtPath(imagePath) );
-		picturePlane.renderer.material.mainTexture = EtceteraAndroid.textureFromFileAtPath (imagePath);
+		Texture2D texture = EtceteraAndroid.textureFromFileAtPath(imagePath);
+		TextureLoaded( texture );
+		picturePlane.renderer.material.mainTexture = texture;
 		Debug.Log ("texelSize: " + picturePlane.renderer.material.mainTexture.texelSize );
 
         appManager.AlbumChooseSuccess();

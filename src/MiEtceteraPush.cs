@@ -151,9 +151,10 @@ public class MiEtceteraPush : MonoBehaviour {
 
 		pushType = "start";
 
-		// Clears every pending notification, including evening and share, then schedules one 24
-		// hours ahead.
+		// Clears every pending notification, including evening and share, and the share record,
+		// then schedules one 24 hours ahead.
 		CancelAllNotif ();
+		PlayerPrefs.DeleteKey ("share");
 
 		SetLocalPush (time, startPushList [randVal]);
 	}
@@ -165,8 +166,8 @@ public class MiEtceteraPush : MonoBehaviour {
 
 		pushType = "share";
 
-		// No new share reminder while one is already recorded.
-		if (PlayerPrefs.GetString (pushType) == string.Empty) {
+		// No new share reminder while one is still pending; one whose time has passed has fired.
+		if (PlayerPrefs.GetString (pushType) == string.Empty || FireTime (PlayerPrefs.GetString (pushType)) <= System.DateTime.Now) {
 			SetLocalPush (time, sharePushList [randVal]);
 		}
 	}
@@ -175,12 +176,20 @@ public class MiEtceteraPush : MonoBehaviour {
 	{
 		pushType = "share";
 		
-		// The PlayerPrefs key is not deleted here, so SharePush still sees it and will not
-		// reschedule.
+		// The PlayerPrefs key goes with the reminder, so the next SharePush schedules a new one.
 		if (PlayerPrefs.GetString (pushType) != string.Empty) {
 			CancelNotifByPlayerpref( PlayerPrefs.GetString (pushType) );
+			PlayerPrefs.DeleteKey (pushType);
 		}
 
+	}
+
+	System.DateTime FireTime( string prefInfo )
+	{
+		// The local time after the comma, as SetPrefInfo saves it.
+		string[] str2 = prefInfo.Split(new char[] {','} )[1].Split (new char[] { ':' });
+		return new System.DateTime(System.Convert.ToInt32(str2[0]), System.Convert.ToInt32(str2[1]), System.Convert.ToInt32(str2[2]),
+		                           System.Convert.ToInt32(str2[3]), System.Convert.ToInt32(str2[4]), System.Convert.ToInt32(str2[5]));
 	}
 
 	void SetPrefInfo(string type ,int notif, int time)

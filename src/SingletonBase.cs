@@ -8,7 +8,8 @@ public class SingletonBase<T> : MonoBehaviour where T : MonoBehaviour
     {
         get
         {
-            if (FindObjectOfType(typeof(T)) == null)
+            _instance = (T)FindObjectOfType(typeof(T));
+            if (_instance == null)
             {
                 GameObject container = new GameObject();
                 container.name = typeof(T).ToString();

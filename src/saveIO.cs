@@ -33,6 +33,9 @@ public sealed class saveIO
 		string password = string.Empty;
 		
 		password = root.FirstChild["Password"].InnerText;
+		// The password is kept encrypted; a file of an earlier version holds it as typed.
+		try { password = PBKDF2._Instance.decrypt(password); }
+		catch (System.Exception) { }
 
 		return password;
 	}
@@ -76,7 +79,7 @@ public sealed class saveIO
 			 
 			XmlElement _password_ = doc.CreateElement("Password");
 			_loginInfo.AppendChild(_password_);
-			_password_.InnerText = _password;
+			_password_.InnerText = PBKDF2._Instance.encrypt(_password);
 			
 			root.AppendChild(_loginInfo);
 		}
@@ -116,7 +119,7 @@ public sealed class saveIO
 			
 			XmlElement _password_ = doc.CreateElement("Password");
 			_loginInfo.AppendChild(_password_);
-			_password_.InnerText = _password;
+			_password_.InnerText = PBKDF2._Instance.encrypt(_password);
 			
 			root.AppendChild(_loginInfo);
 		}

@@ -17,14 +17,15 @@ public class AccountTests
         Assert.True(Host.RunUntil(() => app.btnManager.coinPlus3.activeSelf, 2f));
         Assert.Equal(Mail, wappleWrapper.User.Email);
         wappleWrapper.Account a = wappleWrapper.Accounts[Mail];
-        Assert.Equal((3, 2001, 5, 17, false), (a.Coins, a.Year, a.Month, a.Day, a.IsMale));
+        Assert.Equal((3, "Kim", 2001, 5, 17, false), (a.Coins, a.Nick, a.Year, a.Month, a.Day, a.IsMale));
         ToMain(app);
         App.OpenSettings(app);
         Assert.Equal("3", app.settingManager.userCoins.text);
         Assert.True(app.settingManager.logoutButton.activeInHierarchy);
         string xml = File.ReadAllText(App.DataPath + "/AccountInfo.xml");
         Assert.Contains("<Account>" + Mail + "</Account>", xml);
-        Assert.Contains("<Password>" + Password + "</Password>", xml);
+        Assert.Contains("<Password>", xml);
+        Assert.DoesNotContain(Password, xml);
     }
 
     [Fact]
@@ -36,6 +37,13 @@ public class AccountTests
         App.OpenSettings(app);
         Assert.Equal("3", app.settingManager.userCoins.text);
         Assert.True(app.settingManager.logoutButton.activeInHierarchy);
+
+        // A file of an earlier version, with the password as typed, logs in too.
+        File.WriteAllText(App.DataPath + "/AccountInfo.xml", "<InfoList><LoginInfo><IsLogin>true</IsLogin><Account>" + Mail
+            + "</Account><Password>" + Password + "</Password></LoginInfo></InfoList>");
+        App.Start();
+        Assert.True(Host.RunUntil(() => wappleWrapper.User != null, 5f));
+        Assert.Equal(Mail, wappleWrapper.User.Email);
     }
 
     [Fact]
@@ -116,6 +124,7 @@ public class AccountTests
         Tap(Child(app.logingManager.transform, "btn_findPassword"));
         Host.Run(0.5f);
         find.transID.GetComponent<UIInput>().Type(Mail);
+        Tap(Child(find.transform, "btn_send"));
         Tap(Child(find.transform, "btn_send"));
         Assert.Equal(new[] { Mail }, wappleWrapper.PasswordResets);
         Host.Run(0.5f);

@@ -8,14 +8,13 @@ using Xunit;
 public class BuildTests
 {
     [Fact]
-    public void Encrypt_ReturnsTheCipherTextAsBase64()
+    public void Encrypt_ReturnsBase64CipherTextThatDecryptsBack()
     {
         Host.Reset();
         string cipher = PBKDF2._Instance.encrypt("secret text");
 
-        byte[] bytes = Convert.FromBase64String(cipher);
-        Assert.Equal(16, bytes.Length);
-        Assert.DoesNotContain("MemoryStream", cipher);
+        Assert.DoesNotContain("secret", System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(cipher)));
+        Assert.Equal("secret text", PBKDF2._Instance.decrypt(cipher));
     }
 
     [Fact]

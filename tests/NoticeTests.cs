@@ -11,9 +11,13 @@ public class NoticeTests
     {
         CsAppManager app = Boot();
         App.OpenSettings(app);
-        User.Tap(app.settingManager.notice.gameObject);
+        // Opened, closed and opened again while the first load still waits for the file's address.
+        GameObject notice = app.settingManager.notice.gameObject;
+        foreach (GameObject g in new[] { notice, app.settingManager.sceneSettingNotice.Find("btn_back").gameObject, notice }) Host.Click(g);
         Transform table = app.settingManager.sceneSettingNotice.GetComponent<CsNoticeManager>().table;
         Assert.True(Host.RunUntil(() => table.childCount == 2, 5f));
+        Host.Run(1f);
+        Assert.Equal(2, table.childCount);
 
         CsNoticeBtn row = table.GetChild(0).GetComponent<CsNoticeBtn>();
         Assert.Equal(new[] { "Welcome", "Record your voice and share it with friends.", "2014.06.02" },
@@ -44,7 +48,7 @@ public class NoticeTests
     }
 
     [Fact]
-    public void Reminders_AreScheduledWithTheirTimes_AndAPurchaseCancelsTheShareOne()
+    public void Reminders_AreScheduledWithTheirTimes_AndAPurchaseCancelsTheShareOneUntilTheNextShare()
     {
         CsAppManager app = Boot(loggedIn: true);
         string[] evening = PlayerPrefs.GetString("evening").Split(',', ':');
@@ -55,6 +59,8 @@ public class NoticeTests
         Assert.Equal("Your characters are waiting for your voice!", start.Text);
         Assert.StartsWith(start.Id + ",", PlayerPrefs.GetString("start"));
 
+        // A share reminder recorded long ago has fired, so the first share has one of its own.
+        PlayerPrefs.SetString("share", "9,2014:6:2:12:0:0");
         App.ToSceneScreen(app, 1, 3f);
         App.TapShare(App.ToShareScreen(app), "gallery");
         Assert.StartsWith(Prime31.EtceteraAndroid.Notifications.Single(n => n.Seconds == 3600).Id + ",", PlayerPrefs.GetString("share"));
@@ -62,8 +68,14 @@ public class NoticeTests
         User.Tap(app.btnManager.btnPrev);
         Assert.True(Host.RunUntil(() => app.GetState() == CsAppManager.State.selectAnimation, 10f));
         App.TapButton(App.NextOnScene(app, 10, app.popUpManager.GetPurchase()), "btn_confirm");
-        Assert.True(Host.RunUntil(() => app.popUpManager.GetPurchased().activeSelf, 3f));
+        Assert.True(Host.RunUntil(() => App.Shows(app.popUpManager.GetPurchased()), 3f));
         Assert.Equal(new[] { start }, Prime31.EtceteraAndroid.Notifications);
+
+        // The next share has its reminder again.
+        App.TapButton(app.popUpManager.GetPurchased(), "btn_confirm");
+        Host.Run(1f);
+        App.TapShare(App.ToShareScreen(app), "gallery");
+        Assert.Single(Prime31.EtceteraAndroid.Notifications, n => n.Seconds == 3600);
     }
 
     [Fact]
@@ -119,6 +131,7 @@ public class NoticeTests
         wappleWrapper.Offline = true;
         CsAppManager app = AppScene.Build();
         User.RunToMain(app, 30f);
+        Assert.DoesNotContain(Host.Log, line => line.Contains("Exception"));
         CsErrorPopUp bubble = app.errorManager.errorPopUp;
         Assert.True(bubble.gameObject.activeInHierarchy);
         Assert.Equal("Please check your network connection.", bubble.label.text);

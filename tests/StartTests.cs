@@ -52,6 +52,30 @@ public class StartTests
         app = AppScene.Build();
         Assert.True(Host.RunUntil(() => User.MainShown(app), 60f));
         Assert.Equal(new[] { "Bori", "Mongi" }, Names(app));
+
+        // Online for the path xml only: the list download fails, and the saved list is loaded.
+        Host.Reset();
+        app = AppScene.Build();
+        Assert.True(Host.RunUntil(() => app.IsGetDataDone(), 5f));
+        wappleWrapper.Offline = true;
+        Assert.True(Host.RunUntil(() => User.MainShown(app), 60f));
+        Assert.Equal(new[] { "Bori", "Mongi" }, Names(app));
+    }
+
+    [Fact]
+    public void ALookupFailingAfterAnAnsweredOne_SavesNoAddressOfTheOtherCharacter()
+    {
+        App.NewDevice();
+        App.Start();
+
+        // A later start that goes offline once the download pass has asked for the first character's address.
+        Host.Reset();
+        CsAppManager app = AppScene.Build();
+        Assert.True(Host.RunUntil(() => app.IsCharacterLoadDone() && !app.IsGetDataDone(), 10f));
+        wappleWrapper.Offline = true;
+        Assert.True(Host.RunUntil(() => User.MainShown(app), 60f));
+        Host.Run(1f);
+        Assert.All(CharSaveIO.CharRead(App.DataPath + "/charInfoList.xml"), c => Assert.Equal(wappleWrapper.Files[c.key], c.url));
     }
 
     static string[] Names(CsAppManager app)
