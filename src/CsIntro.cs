@@ -243,7 +243,8 @@ public class CsIntro : MonoBehaviour
 				break;
 			case IntroState.Share :
 				// The start button takes no taps while the share page is being dragged away. It is
-				// only re-enabled at the end of the Motion to Share transition in ExitPosition.
+				// re-enabled in ExitPosition, at the end of the Motion to Share transition or when
+				// the drag ends leftward on this page.
 				startButton.GetComponent<BoxCollider>().enabled = false;
 				
 				motionStartScene.alpha = 1 - per;
@@ -282,7 +283,9 @@ public class CsIntro : MonoBehaviour
 		else
 		{
 			// A leftward drag makes per positive, capped at 1, and the next page's title fades in
-			// by per. The check on line 101 keeps per from being exactly 0 here.
+			// by per. The check on line 101 keeps per from being exactly 0 here. A drag that went
+			// right first and came back past the start point now heads to the next page.
+			isPrev = false;
 			per = (float)(savedVector.x - point.x) * 1;
 			if( per >= 1 )
 				per = 1;
@@ -813,7 +816,8 @@ public class CsIntro : MonoBehaviour
 			break;
 		case IntroState.Share :
 			// 공유한다->NULL
-			if(!isPrev) {}
+			// A drag that went right first turned the start button off; it stays on this page.
+			if(!isPrev) { startButton.GetComponent<BoxCollider>().enabled = true; }
 			// 공유한다->움직인다
 			else {
 				bool isDone = false;
@@ -836,14 +840,14 @@ public class CsIntro : MonoBehaviour
 					motionStartScene.alpha = 1 - per;
 					motionStartScene.width = (int)(572 + 212 * per);
 					motionStartScene.height = (int)(1016 + 308 * per);
-					device.transform.localPosition = new Vector3(device.transform.localPosition.x, -180 + -887 * per, device.transform.localPosition.z);
+					device.transform.localPosition = new Vector3(device.transform.localPosition.x, -180 + -847 * per, device.transform.localPosition.z);
 					
 					device.GetComponent<UISprite>().width = (int)(672 + 250 * per);
 					device.GetComponent<UISprite>().height = (int)(1320 + 480 * per);
 					
 					startButton.GetComponent<UISprite>().alpha = per;
-					startButton.GetComponent<UISprite>().width = (int)(0 + -376 * per);
-					startButton.GetComponent<UISprite>().height = (int)(0 + -390 * per);
+					startButton.GetComponent<UISprite>().width = (int)(0 + 376 * per);
+					startButton.GetComponent<UISprite>().height = (int)(0 + 390 * per);
 					
 					shareScene.alpha = per;
 					shareScene.width = (int)(572 + 212 * per);
@@ -872,7 +876,8 @@ public class CsIntro : MonoBehaviour
 			break;
 		}
 
-		// Runs after every branch, including the empty Share one, so touch input always resumes.
+		// Runs after every branch, including the Share one that stays on its page, so touch input
+		// always resumes.
 		GetComponent<BoxCollider>().enabled = true;
 	}
 
