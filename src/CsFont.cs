@@ -6,11 +6,11 @@ public class CsFont : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-        // Both texts are appended after label1's existing text.
+        // Each text is appended after its label's existing text.
         label1.color = Color.red;
         label1.text += "+5p";
 
-        label1.color = new Color(0.6f, 0.6f, 0.6f);
-        label1.text += "every 30 minutes after you run the app";
+        label2.color = new Color(0.6f, 0.6f, 0.6f);
+        label2.text += "every 30 minutes after you run the app";
 	}
 }

@@ -176,9 +176,9 @@ public class CsMainT : MonoBehaviour
 
         TweenAlpha TA = touchMeText.GetComponent<TweenAlpha>();
 
-        // A target of 1 means the fade-in has already been started, so a repeat call does not
-        // restart it from 0.
-        if (TA.to == 1f)
+        // A fade from 0 to 1 means the fade-in has already been started, so a repeat call does not
+        // restart it from 0. A tween just added goes from 1 to 1 and is set up here.
+        if (TA.from == 0f && TA.to == 1f)
             return;
 
         TA.to = 1.0f;
@@ -428,8 +428,8 @@ public class CsMainT : MonoBehaviour
 	public void Done()
 	{
 		// Both labels may have been moved out of this hierarchy, so they are destroyed separately.
-		Destroy (downloadingText);
-		Destroy (touchMeText);
+		Destroy (downloadingText.gameObject);
+		Destroy (touchMeText.gameObject);
 		Destroy (gameObject);
 	}
 

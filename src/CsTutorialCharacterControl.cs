@@ -651,8 +651,8 @@ public class CsTutorialCharacterControl : MonoBehaviour
         // nextDim and nextGlow may have been moved under the next button in Phase6, so they are
         // not destroyed along with this object.
         Destroy(btns.gameObject);
-        Destroy(nextDim);
-        Destroy(nextGlow);
+        Destroy(nextDim.gameObject);
+        Destroy(nextGlow.gameObject);
         Destroy(gameObject);
     }
 

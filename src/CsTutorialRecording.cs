@@ -152,6 +152,10 @@ public class CsTutorialRecording : MonoBehaviour {
 		// Running fades are stopped first so they cannot raise the alpha again after the reset
 		// below.
 		StopAllCoroutines();
+		// A fade stopped here would leave the state at transition; back at recording, the next
+		// recording plays the hints again.
+		if(saySomrthing.GetComponent<BoxCollider>().enabled && tutotialManager.GetState() == CsTutorialManager.TutorialState.transition)
+			tutotialManager.SetState(CsTutorialManager.TutorialState.recording);
 		saySomrthing.GetComponent<BoxCollider>().enabled = false;
 		saySomrthing.alpha = 0.0f;
 		finish.alpha = 0.0f;
