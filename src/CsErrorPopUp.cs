@@ -9,10 +9,11 @@ public class CsErrorPopUp : MonoBehaviour {
 
     /// <summary>
     /// Stops any pending close first, so reopening during a close keeps the popup visible with the
-    /// new text.
+    /// new text, and clears the busy flag that the stopped close would have cleared.
     /// </summary>
     public void OpenError( string _error ) {
         StopCoroutine("Close");
+        appManager.isPopupPlay = false;
         animation.Stop();
         dim.SetActive( true );
         gameObject.SetActive( true );

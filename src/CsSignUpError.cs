@@ -20,6 +20,8 @@ public class CsSignUpError : MonoBehaviour
         animation.Stop();
         dim.SetActive(true);
         gameObject.SetActive(true);
+        // A close stopped above never clears its busy flag; appManager is set only once active.
+        appManager.isPopupPlay = false;
         label.text = _error;
         animation.Play("BubbleOpen");
     }

@@ -90,13 +90,27 @@ public class AccountTests
     }
 
     [Fact]
-    public void LogOut_RemovesAccountInfo()
+    public void LogOut_OfflineShowsTheErrorThatCloses_AlsoShownAgainWhileClosing_OnlineRemovesAccountInfo()
     {
         CsAppManager app = Start(false);
         SignUp(app, Mail, "Kim");
         ToMain(app);
         App.OpenSettings(app);
         CsSettingManager setting = app.settingManager;
+        CsErrorPopUp error = app.errorManager.errorPopUp;
+        wappleWrapper.Offline = true;
+        Tap(setting.logoutButton);
+        Assert.True(Host.RunUntil(() => App.Shows(error.gameObject), 2f));
+        App.TapButton(error.gameObject, "btn_confirm");
+        Tap(setting.logoutButton);      // while the error closes: it shows again, and still closes after
+        Host.Run(1f);
+        Assert.True(error.gameObject.activeSelf);
+        App.TapButton(error.gameObject, "btn_confirm");
+        Host.Run(1f);
+        Assert.False(error.gameObject.activeSelf);
+        Assert.True(File.Exists(App.DataPath + "/AccountInfo.xml"));
+
+        wappleWrapper.Offline = false;
         Tap(setting.logoutButton);
         Assert.False(File.Exists(App.DataPath + "/AccountInfo.xml"));
         Assert.False(setting.logoutButton.activeSelf);
