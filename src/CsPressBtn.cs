@@ -485,6 +485,13 @@ public class CsPressBtn : MonoBehaviour
 
 	void SpriteReset()
 	{
+		// A button disabled while held gets its unpressed texture and face background back.
+		if(isPressed && isPressedBtn)
+		{
+			isPressed = false;
+			ChangeBtnSprite();
+		}
+
 		if(!isTexture)
 		{
 			mySprite.spriteName = btnName;
@@ -517,9 +524,9 @@ public class CsPressBtn : MonoBehaviour
 		}
 		if(label != null)
 		{
+			label.localPosition = labelPos;
 			if(needLabelColorChange)
 			{
-				label.localPosition = labelPos;
 				label.GetComponent<UILabel>().color = new Color(1.0f, 1.0f, 1.0f);
 				if(label.childCount != 0)
 					label.GetChild(0).GetComponent<UISprite>().color = new Color(1.0f, 1.0f, 1.0f);
