@@ -1807,8 +1807,8 @@ public void UnloadPhoto()
 
     if (customBG.renderer.material.mainTexture != null)
     {
-        customBG.renderer.material.mainTexture = null;
         DestroyImmediate(customBG.renderer.material.mainTexture);
+        customBG.renderer.material.mainTexture = null;
     }
 
     System.GC.Collect();

@@ -6,17 +6,28 @@ public class CsBorderControl : MonoBehaviour {
 	public List<float> outlineList = new List<float>();
 	private int count;
 	private string outlineName = "_Outline";
+	// The first width read from each shared material, before any instance scaled it.
+	static Dictionary<Material, float> startOutline = new Dictionary<Material, float>();
 	
 	/// <summary>
 	/// Stores each material's starting outline width so SetOutLine scales from it and does not
-	/// compound.
+	/// compound, also when another instance has already scaled the shared material.
 	/// </summary>
 	void Awake()
 	{
 		count = matList.Count;
 		for ( int i=0; i < count; ++i ) {
-			outlineList.Add( matList[i].GetFloat("_Outline") );
+			if ( !startOutline.ContainsKey( matList[i] ) )
+				startOutline[ matList[i] ] = matList[i].GetFloat("_Outline");
+			outlineList.Add( startOutline[ matList[i] ] );
 		}
+	}
+
+	// Shared materials keep what was set on them past the play session, so the starting widths
+	// go back on quitting.
+	void OnApplicationQuit()
+	{
+		SetOutLine( 1f );
 	}
 	
 	/// <summary>

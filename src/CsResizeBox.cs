@@ -254,7 +254,7 @@ public class CsResizeBox : MonoBehaviour {
 
 	public void RotateTarget() {
 		if(appManager.GetContiManager().saveCharIndex == 0) {
-			Target.transform.localRotation = Quaternion.Euler(	new Vector3(Target.transform.localRotation.x, Target.transform.localRotation.y, transform.eulerAngles.z));
+			Target.transform.localRotation = Quaternion.Euler(	new Vector3(Target.transform.localEulerAngles.x, Target.transform.localEulerAngles.y, transform.eulerAngles.z));
 		} else {
 			GetDummyBon().localEulerAngles = new Vector3(GetDummyBon().localEulerAngles.x,GetDummyBon().localEulerAngles.y,transform.localEulerAngles.z) ;
 		}

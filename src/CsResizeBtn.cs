@@ -109,6 +109,12 @@ public class CsResizeBtn : MonoBehaviour {
 			if(Mathf.Abs(myAngle) >= 360f) {
 				myAngle %= 360f;
 			}
+			// Kept from -90 to 270, so that every right angle, -180 and 360 included, meets a band below.
+			if(myAngle < -90f) {
+				myAngle += 360f;
+			} else if(myAngle >= 270f) {
+				myAngle -= 360f;
+			}
 			
 			// Within 9 degrees of a right angle the box snaps and tints blue. The baseline is kept
 			// until the finger leaves the band.

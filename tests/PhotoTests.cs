@@ -84,6 +84,8 @@ public class PhotoTests
         Assert.Equal(0.0375f + 0.9375f, bg.position.y, 4);
         Touches(TouchPhase.Ended, up(600f));
         Host.SetTouches();
+        Host.Run(0.1f);     // 0.35 past the limit, one spring-back closes a sixth of the gap a frame
+        Assert.Equal((2f - 0.75f) / 2f + 0.35f * (float)Math.Pow(5.0 / 6.0, 6), bg.position.y, 3);
         Host.Run(3f);
         Assert.Equal((2f - 0.75f) / 2f, bg.position.y, 4);     // the limit: half the gap to the screen's 2 units
         Assert.Equal(0f, bg.position.x);
