@@ -263,8 +263,6 @@ public class CsAnimatorManager : MonoBehaviour {
                     ChangeFace(10);
                     MakePlayOnce();
                 }
-                
-                isPlayFace = false;
             }
             else
             {

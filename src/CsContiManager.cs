@@ -524,10 +524,6 @@ public class CsContiManager : MonoBehaviour
 						normalCharFace.Play( normalCharFace.Library.clips[ 0 ] );
 						normalCharFace.CurrentClip.wrapMode = tk2dSpriteAnimationClip.WrapMode.Once;
 					}
-
-					// Reset right away, so the talk face is restarted on each frame the level
-					// stays above 0.3.
-					isPlayFace = false;
 				}
 				else
 				{
@@ -574,8 +570,6 @@ public class CsContiManager : MonoBehaviour
 
 							MakePlayOnce();
 						}
-
-						isPlayFace = false;
 					}
 				}
 			}

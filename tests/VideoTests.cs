@@ -30,12 +30,23 @@ public class VideoTests
     }
 
     [Fact]
-    public void RobotButton_SetsTheEnginesRobotEffect()
+    public void EffectScreen_TalksTheTakeBackWithTheTalkFaceWhileLoud_RobotButtonSetsTheEnginesRobotEffect()
     {
         Start();
         Record(0, 2f);
         Assert.True(Host.RunUntil(() => State == CsAppManager.State.selectEffect, 5f));
-        Host.Run(2f);
+        // While the take is loud the talk face plays through its frames, not held on its first.
+        CsAnimatorManager am = app.GetAnimatorManager();
+        int loud = 0, moving = 0;
+        for (int i = 0; i < 60 * 2; i++)
+        {
+            Host.Step();
+            if (am.face.Library != am.faces[10] || app.GetMicLevel(app.GetPos()) <= 0.3f) continue;
+            loud++;
+            if (am.face.GetComponent<tk2dSprite>().spriteId > 0) moving++;
+        }
+        Assert.True(loud > 20 && moving > loud / 2, loud + " loud frames, " + moving + " past the first frame");
+
         GameObject robot = app.uiVoiceEffect.Find("effectGrid/robot").gameObject;
         User.Tap(robot);
 
@@ -55,7 +66,7 @@ public class VideoTests
         User.Tap(app.animationSelect.animationGrid.Find("anim_1").gameObject);
 
         bool talked = false, ended = false;
-        int loud = 0, talkFace = 0;
+        int loud = 0, talkFace = 0, moving = 0;
         for (int i = 0; i < 60 * 8; i++)
         {
             Host.Step();
@@ -68,13 +79,14 @@ public class VideoTests
                 {
                     loud++;
                     if (conti.charFace.Library == conti.talkFaces[1]) talkFace++;
+                    if (conti.charFace.GetComponent<tk2dSprite>().spriteId > 0) moving++;     // played through, not held on its first frame
                 }
             }
             if (ctl == "Bori_end1") ended = talked && !app.audio.isPlaying;
         }
         Assert.Equal("Bori_scene1(Clone)", conti.saveChar.name);
         Assert.True(talked && ended);
-        Assert.True(loud > 30 && talkFace >= loud - 3, loud + " loud frames, " + talkFace + " with the talk face");
+        Assert.True(loud > 30 && talkFace >= loud - 3 && moving > loud / 2, loud + " loud frames, " + talkFace + " with the talk face, " + moving + " past its first frame");
         Assert.Equal(conti.endFaces[1], conti.charFace.Library);
     }
 
