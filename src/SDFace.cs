@@ -118,8 +118,8 @@ public class SDFace : MonoBehaviour, IfacialBehavior
 
     public void MakePlayOnceScene()
     {
-        if (GetAnimatorManager().sdFace != null)
-            MakeOnce(GetAnimatorManager().sdFace);
+        if (GetContiManager().sdFace != null)
+            MakeOnce(GetContiManager().sdFace);
     }
     /////////////////Scene End///////////////////////////
 

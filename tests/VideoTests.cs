@@ -91,6 +91,21 @@ public class VideoTests
     }
 
     [Fact]
+    public void PickedScene_OfTheSdCharacter_PlaysItsTalkFaceOnce()
+    {
+        Start();
+        Record(1, 2f);
+        Assert.True(Host.RunUntil(() => State == CsAppManager.State.selectEffect, 5f));
+        App.NextToSceneScreen(app);
+        CsContiManager conti = app.GetContiManager();
+        User.Tap(app.animationSelect.animationGrid.Find("anim_1").gameObject);
+
+        Assert.True(Host.RunUntil(() => conti.sdFace != null && conti.sdFace.GetClip() == conti.talkFacesSD[1].GetClip(), 5f), "talk face");
+        Assert.Equal("Mongi_scene1(Clone)", conti.sdFace.transform.parent.name);
+        Assert.Equal(WrapMode.Once, conti.sdFace.animation.wrapMode);
+    }
+
+    [Fact]
     public void Recording_StopsByItselfAt30Seconds()
     {
         Start();
