@@ -64,12 +64,17 @@ public class CsAnimatorManager : MonoBehaviour {
 
         appManager = GameObject.Find("UI_Manager").GetComponent<CsAppManager>();
         contiManager = GetComponent<CsContiManager>();
-        character = GetComponent<Animator>();
 
-        // Assigning a controller and then clearing it makes the character start with no controller
-        // until ChangeAnim is called.
-        character.runtimeAnimatorController = characterControllers[1];
-        character.runtimeAnimatorController = null;
+        // A ChangeAnim called before Start has already taken the Animator, and its controller stays.
+        if (character == null)
+        {
+            character = GetComponent<Animator>();
+
+            // Assigning a controller and then clearing it makes the character start with no controller
+            // until ChangeAnim is called.
+            character.runtimeAnimatorController = characterControllers[1];
+            character.runtimeAnimatorController = null;
+        }
 	}
 
     //해당 인덱스에 맞춰서 컨트롤러와 얼굴 등을 바꿔주는 메소드
@@ -335,6 +340,7 @@ public class CsAnimatorManager : MonoBehaviour {
         CancelInvoke("PlayNextAnim");
         CancelInvoke("WaitTalk");
         CancelInvoke("calAnimTime");
+        CancelInvoke("PlayTitle");
     }
     
     
