@@ -22,6 +22,8 @@ public class CsAudioReplay : MonoBehaviour
     {
         if (appManager.GetState() != CsAppManager.State.selectEffect)
             return;
+        if (!animatorManager)
+            return;
         // isVoice blocks new taps until ReplayVoiceCollider clears it.
         if (effectManager.isVoice)
         {
@@ -31,9 +33,6 @@ public class CsAudioReplay : MonoBehaviour
         {
             effectManager.isVoice = true;
         }
-
-        if (!animatorManager)
-            return;
 
         
         // A talk in progress is reset so that index 10 starts playback again from 0; otherwise the
