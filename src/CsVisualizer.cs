@@ -55,13 +55,14 @@ public class CsVisualizer : MonoBehaviour {
     }
 
     private void VisualizerSet() {
+        float level = power;
         for( int i = 0 ; i < powers.Length ; i++ ) {
             // The level grows 15% per bar and is capped at 1, e.g. 0.5 gives 0.575 for bar 0 and
-            // about 0.66 for bar 1; this also changes the public power value.
-            power *= 1.15f;
-            if( power > 1 ) power = 1;
+            // about 0.66 for bar 1; the public power value stays as it was.
+            level *= 1.15f;
+            if( level > 1 ) level = 1;
 
-            powers[ i ] = power;
+            powers[ i ] = level;
 
             if( powers[ i ] > limit[ i ] ) {
                 powers[ i ] = limit[ i ];
