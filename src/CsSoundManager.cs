@@ -187,9 +187,10 @@ public class CsSoundManager : MonoBehaviour {
 		}
 	}
 	/// <summary>
-	/// Disabling destroys all created audio sources, so the lists then hold destroyed objects.
+	/// The created audio sources go with this component, so a disabled and re-enabled object
+	/// still has them.
 	/// </summary>
-	void OnDisable()
+	void OnDestroy()
 	{
 		DestroyAudio();
 	}
