@@ -252,6 +252,9 @@ public class CsContiManager : MonoBehaviour
 			transform.localPosition = new Vector3( 0, -490, 0 );
 			appManager.ActBG();
 
+			// checkEnd was stopped above, so it cannot clear isPlaying for the clone any more.
+			isPlaying = false;
+
 			GetComponent< CsAnimatorManager >().CancelInvoke( "PlayNextAnim" );
 			GetComponent< CsAnimatorManager >().CancelInvoke( "WaitTalk" );
 
