@@ -252,6 +252,9 @@ public class CsContiManager : MonoBehaviour
 			transform.localPosition = new Vector3( 0, -490, 0 );
 			appManager.ActBG();
 
+			// checkEnd was stopped above, so it cannot clear isPlaying for the clone any more.
+			isPlaying = false;
+
 			GetComponent< CsAnimatorManager >().CancelInvoke( "PlayNextAnim" );
 			GetComponent< CsAnimatorManager >().CancelInvoke( "WaitTalk" );
 
@@ -524,10 +527,6 @@ public class CsContiManager : MonoBehaviour
 						normalCharFace.Play( normalCharFace.Library.clips[ 0 ] );
 						normalCharFace.CurrentClip.wrapMode = tk2dSpriteAnimationClip.WrapMode.Once;
 					}
-
-					// Reset right away, so the talk face is restarted on each frame the level
-					// stays above 0.3.
-					isPlayFace = false;
 				}
 				else
 				{
@@ -574,8 +573,6 @@ public class CsContiManager : MonoBehaviour
 
 							MakePlayOnce();
 						}
-
-						isPlayFace = false;
 					}
 				}
 			}
