@@ -58,12 +58,7 @@ public class VideoTests
     [Fact]
     public void PickedScene_PlaysToItsEndWithTheVoiceAndTheTalkFaceWhileLoud()
     {
-        Start();
-        Record(0, 2f);
-        Assert.True(Host.RunUntil(() => State == CsAppManager.State.selectEffect, 5f));
-        App.NextToSceneScreen(app);
-        CsContiManager conti = app.GetContiManager();
-        User.Tap(app.animationSelect.animationGrid.Find("anim_1").gameObject);
+        CsContiManager conti = PlaySceneOne(0);
 
         bool talked = false, ended = false;
         int loud = 0, talkFace = 0, moving = 0;
@@ -93,16 +88,22 @@ public class VideoTests
     [Fact]
     public void PickedScene_OfTheSdCharacter_PlaysItsTalkFaceOnce()
     {
-        Start();
-        Record(1, 2f);
-        Assert.True(Host.RunUntil(() => State == CsAppManager.State.selectEffect, 5f));
-        App.NextToSceneScreen(app);
-        CsContiManager conti = app.GetContiManager();
-        User.Tap(app.animationSelect.animationGrid.Find("anim_1").gameObject);
+        CsContiManager conti = PlaySceneOne(1);
 
         Assert.True(Host.RunUntil(() => conti.sdFace != null && conti.sdFace.GetClip() == conti.talkFacesSD[1].GetClip(), 5f), "talk face");
         Assert.Equal("Mongi_scene1(Clone)", conti.sdFace.transform.parent.name);
         Assert.Equal(WrapMode.Once, conti.sdFace.animation.wrapMode);
+    }
+
+    // The card's two-second take, the scene screen and its first scene picked; the scene player.
+    CsContiManager PlaySceneOne(int card)
+    {
+        Start();
+        Record(card, 2f);
+        Assert.True(Host.RunUntil(() => State == CsAppManager.State.selectEffect, 5f));
+        App.NextToSceneScreen(app);
+        User.Tap(app.animationSelect.animationGrid.Find("anim_1").gameObject);
+        return app.GetContiManager();
     }
 
     [Fact]
