@@ -107,7 +107,7 @@ public class CsControlCustomBG : MonoBehaviour {
 				myAngle %= 360f;
 			}
 			
-			// Within 14 degrees of 0, 90, 180, 270 or -90 the angle snaps. The baseline only moves
+			// Within 14 degrees of 0, or 13 of 90, 180, 270 or -90, the angle snaps. The baseline only moves
 			// outside these bands, so the angle after leaving a band is measured from the last
 			// unsnapped angle.
 			if(myAngle < 14 && myAngle > 0) {
@@ -242,7 +242,7 @@ public class CsControlCustomBG : MonoBehaviour {
 						transform.localScale -= transform.localScale * 0.15f;
 					} else {
 						
-						transform.localScale = new Vector3((float)savedWidth/(float)savedHeight * 0.3f, 0.3f, 1f);
+						transform.localScale = new Vector3(savedWidth/savedHeight * 0.3f, 0.3f, 1f);
 						isDone = true;
 					}
 				} else {
@@ -259,7 +259,7 @@ public class CsControlCustomBG : MonoBehaviour {
 						transform.localScale -= transform.localScale * 0.15f;
 					} else {
 						
-						transform.localScale = new Vector3(0.3f, (float)savedHeight/(float)savedWidth * 0.3f, 1f);
+						transform.localScale = new Vector3(0.3f, savedHeight/savedWidth * 0.3f, 1f);
 						isDone = true;
 					}
 				} else {

@@ -51,7 +51,7 @@ public class CsIntro : MonoBehaviour
 	public float per;
 
 	/// <summary>
-	/// The numeric values do not follow page order (Motion is 2, VoiceEffect is 3). The shown code
+	/// The numeric values do not follow page order (Motion is 2, VoiceEffect is 3). This code
 	/// only compares by name, so the numbers carry no order here.
 	/// </summary>
 	public enum IntroState
@@ -141,10 +141,10 @@ public class CsIntro : MonoBehaviour
 	/// </summary>
 	void SetPosition(Vector3 point, Transform _title, Transform _content, Transform _beforetitle, Transform _beforecontent, Transform _aftertitle, Transform _aftercontent, Transform _device)
 	{
-		// A positive ret means the finger moved right, which heads to the previous page. Zero
+		// A positive dragX means the finger moved right, which heads to the previous page. Zero
 		// never reaches here because OnTouchStay returns first when x is unchanged.
-		float ret = point.x - startVector.x;
-		if( ret > 0 )
+		float dragX = point.x - startVector.x;
+		if( dragX > 0 )
 		{
 			isPrev = true;
 			// The first page has no previous page, so nothing moves. isPrev is still set, so
@@ -155,7 +155,7 @@ public class CsIntro : MonoBehaviour
 			// then shifted by one, so per runs from 1 (still on this page) down towards 0
 			// (previous page fully shown). Example: a drag of 0.3 units gives -0.3, then per =
 			// 0.7.
-			per = (float)(savedVector.x - point.x) * 1;
+			per = savedVector.x - point.x;
 			if( per <= -1 )
 				per = -1;
 
@@ -283,10 +283,10 @@ public class CsIntro : MonoBehaviour
 		else
 		{
 			// A leftward drag makes per positive, capped at 1, and the next page's title fades in
-			// by per. The check on line 101 keeps per from being exactly 0 here. A drag that went
+			// by per. The check in OnTouchStay keeps per from being exactly 0 here. A drag that went
 			// right first and came back past the start point now heads to the next page.
 			isPrev = false;
-			per = (float)(savedVector.x - point.x) * 1;
+			per = savedVector.x - point.x;
 			if( per >= 1 )
 				per = 1;
 			

@@ -82,7 +82,7 @@ public class CsPressBtn : MonoBehaviour
 			
 			for(int i=0; i<childCount; i++)
 			{
-				childrenSprite[i] = (UISprite)transform.GetChild(i).GetComponent<UISprite>();
+				childrenSprite[i] = transform.GetChild(i).GetComponent<UISprite>();
 				childrenSpriteWidth[i] = childrenSprite[i].width;
 				childrenSpriteHeight[i] = childrenSprite[i].height;
 				childrenSpriteColor[i] = childrenSprite[i].color;
@@ -100,7 +100,7 @@ public class CsPressBtn : MonoBehaviour
 
 	void SetSpriteInfo()
 	{
-		mySprite = (UISprite)GetComponent<UISprite>();
+		mySprite = GetComponent<UISprite>();
 		btnName = mySprite.spriteName;
 
 		pressedBtnName = btnName + "_pressed";
@@ -110,7 +110,7 @@ public class CsPressBtn : MonoBehaviour
 
 		if(isPressedLabel)
 		{
-			label = (Transform)transform.GetChild(0);
+			label = transform.GetChild(0);
 			labelPos = label.localPosition;
 		}
 
@@ -118,7 +118,7 @@ public class CsPressBtn : MonoBehaviour
 
 	void SetTextureInfo()
 	{
-		myTexture = (UITexture)GetComponent<UITexture>();
+		myTexture = GetComponent<UITexture>();
 		spriteWidth = myTexture.width;
 		spriteHeight = myTexture.height;
 		if(myTexture.mainTexture!= null)
