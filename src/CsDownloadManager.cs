@@ -54,7 +54,6 @@ public class CsDownloadManager : MonoBehaviour
 		isDownloadDone = false;
 		error = string.Empty;
 
-		string fullUrl = string.Empty;
 		SetBundleInfo(_bundleName, _version);
 		StartCoroutine("DownlaodAssetBundle");
 	}
@@ -105,7 +104,7 @@ public class CsDownloadManager : MonoBehaviour
 			// again.
 			if (www.error != null)
 			{
-				error = www.error.ToString();
+				error = www.error;
 				isDownloadDone = true;
 				yield break;
 			}
@@ -210,9 +209,7 @@ public class CsDownloadManager : MonoBehaviour
 	{
 		string bundlePath = GetBundlePath(_bundleName);
 		
-		string _keyName = _version + bundlePath.ToString();
-		
-		return _keyName;
+		return _version + bundlePath.ToString();
 	}
 	
 	/// <summary>
@@ -220,9 +217,6 @@ public class CsDownloadManager : MonoBehaviour
 	/// </summary>
 	public string GetBundlePath (string _bundleName)
 	{
-		string assetBundlePath = string.Empty;
-		assetBundlePath = _bundleName;
-       	
-		return assetBundlePath;
+		return _bundleName;
 	}
 }

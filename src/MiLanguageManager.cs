@@ -129,16 +129,11 @@ public class MiLanguageManager : MonoBehaviour {
         if(noticeList[indx] != null)
         {
             int idxs = indx * 2;
-            string str1, str2, str3;
             string[] result = new string[3];
 
-            str1 = noticeList[idxs].text;
-            str2 = noticeList[idxs + 1].text;
-            str3 = noticeList[idxs].date;
-
-            result[0] = str1;
-            result[1] = str2;
-            result[2] = str3;
+            result[0] = noticeList[idxs].text;
+            result[1] = noticeList[idxs + 1].text;
+            result[2] = noticeList[idxs].date;
 
             return result;
         }
