@@ -18,7 +18,7 @@ public class CsBorderControl : MonoBehaviour {
 		count = matList.Count;
 		for ( int i=0; i < count; ++i ) {
 			if ( !startOutline.ContainsKey( matList[i] ) )
-				startOutline[ matList[i] ] = matList[i].GetFloat("_Outline");
+				startOutline[ matList[i] ] = matList[i].GetFloat( outlineName );
 			outlineList.Add( startOutline[ matList[i] ] );
 		}
 	}

@@ -393,7 +393,7 @@ public class CsConnectMainAssetBundle : MonoBehaviour {
 							CharInfo charInfo = readCharInfoList[j];
 							if (characterManager.GetList(i).GetName() == charInfo.name)
 							{
-								downlaodManager.DownloadAssetBundle(charInfo.url, 1);
+								downlaodManager.DownloadAssetBundle(charInfo.url, _version);
 							}
 						}
 					}

@@ -195,9 +195,8 @@ public class CsRecordingManager : MonoBehaviour
             {
                 animationManager.ResetAnimation();
             }
-            // The saved state 0 is the first value of the enum; the title scrolls again only when
-            // coming back from that state or from selectEffect.
-            if((int)appManager.GetSavedState() == 0 || appManager.GetSavedState() == CsAppManager.State.selectEffect)
+            // The title scrolls again only when coming back from main or from selectEffect.
+            if(appManager.GetSavedState() == CsAppManager.State.main || appManager.GetSavedState() == CsAppManager.State.selectEffect)
             {
                 nameClippingManager.gameObject.SetActive(true);
                 nameClippingManager.SlideStart();
