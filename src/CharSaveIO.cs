@@ -139,12 +139,12 @@ public sealed class CharSaveIO
 		
 		foreach(VersionInfo _info in versionInfoList)
 		{
-			XmlElement charElement = doc.CreateElement("Version");
+			XmlElement versionElement = doc.CreateElement("Version");
 			
-			charElement.SetAttribute("version",_info.version);
-			charElement.SetAttribute("vCount",_info.vCount);
+			versionElement.SetAttribute("version",_info.version);
+			versionElement.SetAttribute("vCount",_info.vCount);
 
-			root.AppendChild(charElement);
+			root.AppendChild(versionElement);
 		}
 			
 		doc.Save(filePath);

@@ -213,10 +213,10 @@ public class CsAnimatorManager : MonoBehaviour {
         float animLengthTime = character.GetCurrentAnimatorStateInfo(0).length;
         // Whole seconds count as full frame blocks and the fraction is turned into frames; e.g.
         // with animFrame 17 and a length of 1.5s: 1*17+8.5 = 25.5 frames, then 25.5/17 = 1.5s.
-        int automaticTime = (int)animLengthTime;
-        float decimalPoint = animLengthTime - automaticTime;
+        int wholeSeconds = (int)animLengthTime;
+        float decimalPoint = animLengthTime - wholeSeconds;
         decimalPoint /= 1f / appManager.animFrame;
-        animLengthTime = automaticTime * appManager.animFrame + decimalPoint;
+        animLengthTime = wholeSeconds * appManager.animFrame + decimalPoint;
         animLengthTime *= 1f / appManager.animFrame;
         animDelay = animLengthTime;
         

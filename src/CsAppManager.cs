@@ -169,10 +169,10 @@ IEnumerator fadeIn(float time)
     }
 
     float alpha_value = 0;
-    float endurance = 1f / (time * 60f);
+    float alpha_step = 1f / (time * 60f);
     while (alpha_value < 1f)
     {
-        alpha_value += endurance;
+        alpha_value += alpha_step;
         if (alpha_value > 1f)
         {
             alpha_value = 1f;
@@ -238,10 +238,10 @@ IEnumerator fadeOut(float time)
     }
 
     float alpha_value = 1;
-    float endurance = 1f / (time * 60f);
+    float alpha_step = 1f / (time * 60f);
     while (alpha_value > 0f)
     {
-        alpha_value -= endurance;
+        alpha_value -= alpha_step;
         if (alpha_value < 0f)
         {
             alpha_value = 0f;

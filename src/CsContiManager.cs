@@ -398,9 +398,9 @@ public class CsContiManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Rounds the current state's length to whole animation frames and waits that long before
-	/// talking. Example at animFrame 30 with 2.5 s: 0.5/(1/30)=15, plus 2*30=60 gives 75 frames,
-	/// times 1/30 gives 2.5 s.
+	/// Converts the current state's length to animation frames and back, which keeps the length,
+	/// and waits that long before talking. Example at animFrame 30 with 2.5 s: 0.5/(1/30)=15, plus
+	/// 2*30=60 gives 75 frames, times 1/30 gives 2.5 s.
 	/// </summary>
 	public void calAnimTime()
 	{
@@ -497,7 +497,6 @@ public class CsContiManager : MonoBehaviour
 			}
 		}
 
-		// Set again because cancelling a previous run may have left it true.
 		isEndVoice = false;
 
 		while( !isEndVoice )
@@ -679,7 +678,7 @@ public class CsContiManager : MonoBehaviour
 		animClipTime = animClipTime *( 1f / appManager.animFrame );
 
 		saveChar.GetComponent<Animator>().Play( string.Empty );
-		// Blocks a new mouth trigger until one frame-rounded clip length has passed.
+		// Blocks a new mouth trigger until one clip length has passed.
 		Invoke( "StopMouth", animClipTime );
 	}
 

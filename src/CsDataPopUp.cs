@@ -40,8 +40,8 @@ public class CsDataPopUp : MonoBehaviour {
             // Writes an empty DataPopup root to DataPopup.xml under persistentDataPath, replacing
             // any earlier file.
             XmlDocument Document = new XmlDocument();
-            XmlElement InfoListElement = Document.CreateElement("DataPopup");
-            Document.AppendChild(InfoListElement);
+            XmlElement dataPopupElement = Document.CreateElement("DataPopup");
+            Document.AppendChild(dataPopupElement);
 
             Document.Save(Application.persistentDataPath + "/DataPopup.xml");
         }

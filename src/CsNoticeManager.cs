@@ -103,8 +103,8 @@ public class CsNoticeManager : MonoBehaviour
         for (int i = 0; i < langManager.noticeList.Count / 2; i++)
         {
             Transform t = Instantiate(noticeBtn) as Transform;
-            string[] a = langManager.GetNotice(i);
-            t.GetComponent<CsNoticeBtn>().SetBtn(a[0], a[1], a[2]);
+            string[] notice = langManager.GetNotice(i);
+            t.GetComponent<CsNoticeBtn>().SetBtn(notice[0], notice[1], notice[2]);
             t.parent = table;
             t.localScale = new Vector3(1, 1, 1);
             t.localPosition = new Vector3(0, 0, 0);

@@ -305,25 +305,25 @@ public class CsShareManager : MonoBehaviour {
 			}
 		}
 
-		int numrowminitime = 1;
-		float timetime = timer.GetTime();
+		int talkBlockCount = 1;
+		float elapsedTime = timer.GetTime();
 
 		// Finds the smallest multiple of the talk time that is not below the elapsed time. For
-		// example, talk time 30 and elapsed 70 give numrowminitime 3.
+		// example, talk time 30 and elapsed 70 give talkBlockCount 3.
 		for(; ; )   {	
 			
-			if( timetime <= ( appManager.GetTalkTime() *numrowminitime )  ) {
+			if( elapsedTime <= ( appManager.GetTalkTime() *talkBlockCount )  ) {
 				
 				break;
 			}
 			
-			numrowminitime++;
+			talkBlockCount++;
 			
 		}
 		
 		// This is the time left until that multiple is reached. With the numbers above it is 90 -
 		// 70 = 20, so the recording runs to the end of the current talk block.
-		float talkTime = appManager.GetTalkTime() *numrowminitime - timetime;
+		float timeToBlockEnd = appManager.GetTalkTime() *talkBlockCount - elapsedTime;
 		
 		
 		float _recordTime = 0f;
@@ -333,7 +333,7 @@ public class CsShareManager : MonoBehaviour {
 		
 		// Total length is the continuation time plus the elapsed time plus the remainder. With the
 		// numbers above it is GetContiTime() + 90.
-		_recordTime += (timer.GetTime() + talkTime);
+		_recordTime += (timer.GetTime() + timeToBlockEnd);
 		
 		
 		//롱토킹시간 재조정
@@ -561,8 +561,8 @@ public class CsShareManager : MonoBehaviour {
 
 		fileSaved = true;
 
-		// After the first share, isShareFirst stays false, fileSaved becomes false, and the
-		// Kamcord paths are left as they were. Cancel then keeps the clip.
+		// isShareFirst is set in Awake and in Recording and never cleared, so this return is not
+		// reached.
 		if(!isShareFirst) {
 
 			fileSaved = false;

@@ -104,7 +104,7 @@ public class CsSoundManager : MonoBehaviour {
 			appManager = transform.root.GetComponent<CsAppManager>();
 			AnimatorStateInfo currentState = this.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0);
 			animTime = currentState.length;
-			// Snaps the state length to the animation frame rate: for length 2.5 and animFrame 30,
+			// Converts the state length to animation frames and back: for length 2.5 and animFrame 30,
 			// 0.5*30 = 15 plus 2*30 = 60 gives 75 frames, times 1/30 = 2.5 seconds.
 			int intAnimTime = (int)animTime;
 			animTime = animTime - intAnimTime;
@@ -132,7 +132,7 @@ public class CsSoundManager : MonoBehaviour {
 	}
 	public void SayAudioPlay(){
 		appManager = transform.root.GetComponent<CsAppManager>();
-		// Say clips are only scheduled when the app has no saved state.
+		// Say clips are only scheduled when the state before the current one was main.
 		if(appManager.GetSavedState() == CsAppManager.State.main)
 		{
 			sayCount = 0;

@@ -425,7 +425,7 @@ public class CsTutorialCharacterControl : MonoBehaviour
             while (state1) {
                 yield return new WaitForSeconds(0.1f);
                 // A width of 129 is the threshold for swapping the hand pose. Each crossing while
-                // the arrow tween runs counts once, and the fifth crossing (count > 3) ends the
+                // the arrow tween runs counts once, and the fourth crossing (count > 3) ends the
                 // first part.
                 if (hand.spriteName == hand1 && arrow.width < 129) {
                     hand.spriteName = hand2;

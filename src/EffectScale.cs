@@ -55,22 +55,22 @@ public class EffectScale : MonoBehaviour
 		this.transform.localScale = this.newVectorScale;
 		if (this.particleSystemList != null)
 		{
-			foreach (EffectScale.ParticleSystemInfo current in this.particleSystemList)
+			foreach (EffectScale.ParticleSystemInfo systemInfo in this.particleSystemList)
 			{
 				// Uses the stored start values so repeated calls with different scales do not
 				// multiply together.
-				current.system.startSize = current.startSize * scale;
-				current.system.startSpeed = current.startSpeed * scale;
+				systemInfo.system.startSize = systemInfo.startSize * scale;
+				systemInfo.system.startSpeed = systemInfo.startSpeed * scale;
 			}
 		}
 		if (this.particleEmitterList != null)
 		{
-			foreach (EffectScale.ParticleEmitterInfo current2 in this.particleEmitterList)
+			foreach (EffectScale.ParticleEmitterInfo emitterInfo in this.particleEmitterList)
 			{
-				current2.emitter.maxSize = current2.startSize * scale;
+				emitterInfo.emitter.maxSize = emitterInfo.startSize * scale;
 				// Emitters only pick up the new size on emitted particles, so one emission is
 				// forced here.
-				current2.emitter.Emit();
+				emitterInfo.emitter.Emit();
 			}
 		}
 	}

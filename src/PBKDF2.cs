@@ -7,11 +7,11 @@ public class PBKDF2 : SingletonBase<PBKDF2>
 {
     private const int kIterations = 10000;
     private const int kSaltSize = 8;
-    private const string kSalt = "YOUR_KDF_PASSPHRASE";
+    private const string kPassphrase = "YOUR_KDF_PASSPHRASE";
     // The output holds the random salt and IV before the cipher text, so decrypt can rebuild the key.
     public string encrypt(string source)
     {
-        Rfc2898DeriveBytes rfc = new Rfc2898DeriveBytes(kSalt, kSaltSize, kIterations);
+        Rfc2898DeriveBytes rfc = new Rfc2898DeriveBytes(kPassphrase, kSaltSize, kIterations);
         
         TripleDES des = TripleDES.Create();
         des.Key = rfc.GetBytes(16);
@@ -38,7 +38,7 @@ public class PBKDF2 : SingletonBase<PBKDF2>
         byte[] data = System.Convert.FromBase64String(source);
         byte[] salt = new byte[kSaltSize];
         System.Array.Copy(data, salt, kSaltSize);
-        Rfc2898DeriveBytes rfc = new Rfc2898DeriveBytes(kSalt, salt, kIterations);
+        Rfc2898DeriveBytes rfc = new Rfc2898DeriveBytes(kPassphrase, salt, kIterations);
 
         TripleDES des = TripleDES.Create();
         des.Key = rfc.GetBytes(16);

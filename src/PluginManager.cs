@@ -13,7 +13,7 @@ public class PluginManager : MonoBehaviour {
 	
 	int i = 0;
 
-	string[] isSns;
+	string[] snsNames;
 	string androidRootPath; 
 
 	public static PluginManager GetInstance()
@@ -53,12 +53,12 @@ public class PluginManager : MonoBehaviour {
 
 	public void SetShare(string temp)
 	{
-		isSns = temp.Split("&"[0]);
+		snsNames = temp.Split("&"[0]);
 	}
 
 	public string[] SnsList()
 	{
-		return isSns;
+		return snsNames;
 	}
 
 	public void SetRoot(string temp)
