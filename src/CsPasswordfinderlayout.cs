@@ -9,8 +9,8 @@ public class CsPasswordfinderlayout : MonoBehaviour
     {
         if(input.isSelected)
         {
-            // Lifts the panel while the input is selected, presumably to keep it above the
-            // on-screen keyboard.
+            // Lifts the panel while the input is selected, to keep it above the on-screen
+            // keyboard.
             transform.localPosition = new Vector3(0, 460, -300);
         }
         else
