@@ -107,9 +107,9 @@ public class CsControlCustomBG : MonoBehaviour {
 				myAngle %= 360f;
 			}
 			
-			// Within 14 degrees of 0, or 13 of 90, 180, 270 or -90, the angle snaps. The baseline only moves
-			// outside these bands, so the angle after leaving a band is measured from the last
-			// unsnapped angle.
+			// Within 14 degrees of 0, or 13 of 90, 180, 270 or -90, the angle snaps. The baseline
+			// only moves outside these bands, so the angle after leaving a band is measured from
+			// the last unsnapped angle.
 			if(myAngle < 14 && myAngle > 0) {
 				myAngle = 0f;
 			} else if(myAngle < 0 && myAngle > -14) {
