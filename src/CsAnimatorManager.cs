@@ -268,6 +268,12 @@ public class CsAnimatorManager : MonoBehaviour {
                     ChangeFace(10);
                     MakePlayOnce();
                 }
+
+                // The SD face goes on with a clip that is already playing, so it is played on each loud frame.
+                if (characterType == CharacterType.SD_Character)
+                {
+                    isPlayFace = false;
+                }
             }
             else
             {

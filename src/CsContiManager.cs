@@ -572,6 +572,12 @@ public class CsContiManager : MonoBehaviour
 
 							MakePlayOnce();
 						}
+
+						// The SD face goes on with a clip that is already playing, so it is played on each loud frame.
+						if( GetComponent<CsAnimatorManager>().characterType == CsAnimatorManager.CharacterType.SD_Character )
+						{
+							isPlayFace = false;
+						}
 					}
 				}
 			}

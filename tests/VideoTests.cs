@@ -86,20 +86,37 @@ public class VideoTests
     }
 
     [Fact]
-    public void PickedScene_OfTheSdCharacter_PlaysItsTalkFaceOnce()
+    public void PickedScene_OfTheSdCharacter_PlaysItsTalkFaceOnThroughEachLoudStretch()
     {
-        CsContiManager conti = PlaySceneOne(1);
+        CsContiManager conti = PlaySceneOne(1, 3.5f);
 
         Assert.True(Host.RunUntil(() => conti.sdFace != null && conti.sdFace.GetClip() == conti.talkFacesSD[1].GetClip(), 5f), "talk face");
         Assert.Equal("Mongi_scene1(Clone)", conti.sdFace.transform.parent.name);
         Assert.Equal(WrapMode.Once, conti.sdFace.animation.wrapMode);
+        // A start is the talk state turned on or set back; past its start, it goes on from a frame before.
+        AnimationState talk = conti.sdFace.animation[conti.talkFacesSD[1].GetClip().name];
+        bool wasOn = talk.enabled;
+        float lastTime = talk.time;
+        int loud = 0, pastStart = 0, quietStarts = 0;
+        for (int i = 0; i < 60 * 5; i++)
+        {
+            Host.Step();
+            bool started = talk.enabled && (!wasOn || talk.time <= lastTime);
+            wasOn = talk.enabled;
+            lastTime = talk.time;
+            if (conti.saveChar.GetComponent<Animator>().runtimeAnimatorController.name != "Mongi_talk1" || !app.audio.isPlaying) continue;
+            if (app.GetMicLevel(app.GetAudioTime()) <= 0.3f) { if (started) quietStarts++; continue; }
+            loud++;
+            if (talk.enabled && !started) pastStart++;
+        }
+        Assert.True(loud > 60 && pastStart > loud / 2 && quietStarts == 0, loud + " loud frames, " + pastStart + " past its start, " + quietStarts + " starts when quiet");
     }
 
-    // The card's two-second take, the scene screen and its first scene picked; the scene player.
-    CsContiManager PlaySceneOne(int card)
+    // The card's take of these seconds, the scene screen and its first scene picked; the scene player.
+    CsContiManager PlaySceneOne(int card, float seconds = 2f)
     {
         Start();
-        Record(card, 2f);
+        Record(card, seconds);
         Assert.True(Host.RunUntil(() => State == CsAppManager.State.selectEffect, 5f));
         App.NextToSceneScreen(app);
         User.Tap(app.animationSelect.animationGrid.Find("anim_1").gameObject);

@@ -143,8 +143,9 @@ namespace UnityEngine
         {
             AnimationState s = this[animation];
             if (s == null) { Debug.LogWarning("The animation state " + animation + " could not be played because it couldn't be found!"); return false; }
-            Stop();
-            s.time = 0f;
+            // As Unity's: other states stop; a state that is already playing goes on from its time.
+            foreach (AnimationState other in Map.Values) if (other != s) { other.enabled = false; other.time = 0f; }
+            if (!s.enabled) s.time = 0f;
             s.enabled = true;
             return true;
         }
