@@ -144,7 +144,7 @@ namespace UnityEngine
             AnimationState s = this[animation];
             if (s == null) { Debug.LogWarning("The animation state " + animation + " could not be played because it couldn't be found!"); return false; }
             // As Unity's: other states stop; a state that is already playing goes on from its time.
-            foreach (AnimationState other in Map.Values) if (other != s) { other.enabled = false; other.time = 0f; }
+            foreach (AnimationState other in Map.Values) if (other != s) Stop(other.name);
             if (!s.enabled) s.time = 0f;
             s.enabled = true;
             return true;
